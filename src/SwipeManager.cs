@@ -1,0 +1,113 @@
+using UnityEngine;
+
+/// <summary>
+/// Turns a fast horizontal drag, with the mouse in the editor or a touch on a device, into a static
+/// swipeEvent.
+/// </summary>
+public class SwipeManager : MonoBehaviour
+{
+	
+	public enum SwipeDirection { Left = -1, Right = 1}
+	public delegate void SwipeEvent (SwipeDirection direction);
+	public static SwipeEvent swipeEvent;
+
+	private float timeBefore;
+	
+	//Mobile vars
+	private Vector2 initTouchPos;
+		
+	//Mouse editor vars
+	private Vector2 firstPressPos;
+	
+	//Utils
+	bool swipeEnded;
+	
+	void Update(){
+		
+		MouseEditorSwipe();
+		
+		MobileTouchSwipe();
+		
+	}
+	
+	private void MouseEditorSwipe(){
+		
+		if(Input.GetMouseButtonDown(0)) {
+			firstPressPos = Input.mousePosition;
+			
+			// Only the mouse path records the press time; touch swipes are timed against the last
+			// mouse press.
+			timeBefore = Time.time;
+		}
+		
+		if(Input.GetMouseButtonUp(0)) {
+			
+			Vector2 secondPressPos = Input.mousePosition;
+			
+			EvaluateSpeed(firstPressPos, secondPressPos);
+			
+		}
+		
+	}
+		
+	private void MobileTouchSwipe(){
+		
+		int fingerCount = 0;
+		foreach (Touch touch in Input.touches) {
+			
+			if(touch.phase == TouchPhase.Began) {
+				swipeEnded = false;
+				initTouchPos = touch.position;
+			}
+			
+			// The flag lets only one touch per gesture reach the speed check until a new touch
+			// begins.
+			if(touch.phase != TouchPhase.Ended &&
+			   touch.phase != TouchPhase.Canceled
+			   && !swipeEnded) {
+				
+				swipeEnded = true;
+				fingerCount++;
+
+				if(fingerCount == 1 && touch.phase == TouchPhase.Moved ||
+				   touch.phase == TouchPhase.Ended) {
+					
+					Vector2 swipeVector = touch.position;
+					
+					EvaluateSpeed(initTouchPos, swipeVector);
+
+				}
+			}
+		}
+	}
+	
+	private void EvaluateSpeed(Vector2 positionBefore, Vector2 positionAfter){
+		
+		Vector2 direction = (positionAfter - positionBefore).normalized;
+		
+		float distance = Vector2.Distance(positionBefore, positionAfter);
+		
+		float farAway = Time.time;
+		float timeSwipe = farAway - timeBefore;
+		
+		// Speed is in pixels per second; a drag of 300 px in 0.2 s gives 1500 and passes the 1000
+		// threshold.
+		float speed = distance / timeSwipe;
+		
+		if(speed > 1000){
+			
+			if(Vector2.Dot(direction, Vector2.right) > 0){
+				// A rightward drag raises Left and a leftward drag raises Right.
+				if(swipeEvent != null) swipeEvent(SwipeDirection.Left);
+			} 
+			
+			if(Vector2.Dot(direction, -Vector2.right) > 0){
+				if(swipeEvent != null) swipeEvent(SwipeDirection.Right);
+			}
+			
+		}
+		
+	}
+	
+		
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+
+public class TabMenuController : MonoBehaviour {
+
+	public UISprite RealMoneyTab;
+	public UISprite VirtualMoneyTab;
+
+	/// <summary>
+	/// Holds the panel that is currently shown. It is set whenever the tab changes.
+	/// </summary>
+	public GameObject CurrentMoneyTab {
+		get;
+		set;
+	}
+
+	public GameObject RealMoneyPanel;
+	public GameObject VirtualMoneyPanel;
+
+	public Color UnselectedTabTint;
+
+	/// <summary>
+	/// The store always opens on the real-money tab.
+	/// </summary>
+	void Start () {
+		SwitchToRealMoney ();
+	}
+
+	public void DeactivateAll() {
+		VirtualMoneyPanel.SetActive(false);
+		RealMoneyPanel.SetActive (false);
+	}
+
+	public void SwitchToRealMoney() {
+		VirtualMoneyTab.color = UnselectedTabTint;
+		RealMoneyTab.color = Color.white;
+
+		VirtualMoneyPanel.SetActive(false);
+		RealMoneyPanel.SetActive(true);
+
+		CurrentMoneyTab = RealMoneyPanel;
+	}
+
+	public void SwitchToVirtualMoney() {
+		VirtualMoneyTab.color = Color.white;
+		RealMoneyTab.color = UnselectedTabTint;
+
+		RealMoneyPanel.SetActive (false);
+		VirtualMoneyPanel.SetActive (true);
+
+		CurrentMoneyTab = VirtualMoneyPanel;
+	}
+}
