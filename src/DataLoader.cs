@@ -67,6 +67,7 @@ public class DataLoader : MonoBehaviour {
 	}
 
 	public void RegisterOrLogin() {
+		_puppyUsers.Login(OnLogin);
 	}
 
 	private void OnLogin(bool success) {

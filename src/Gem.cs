@@ -40,7 +40,7 @@ public class Gem : MonoBehaviour
 
 	public virtual void Initialize(float parameter)
 	{
-
+		matchController = FindObjectOfType<MatchControllerFunctions>();
 	}
 
 	/// <summary>

@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using Zaltavex.Util;
-using Zaltavex.Puppy2D;
+using Puppycode.Util;
+using Puppycode.Puppy2D;
 using UnityEngine;
 
 using Debug = UnityEngine.Debug;
@@ -512,7 +512,7 @@ public class MatchControllerFunctions : MonoBehaviour
 
 			// The label depends on whether the other patterns already carry the -1 completion
 			// marker. This counter is only changed after the label is chosen.
-			if(variables.counterSecondary == -1 && variables.counterSpecial == -1)
+			if((variables.counterSecondary == -1) ^ (variables.counterSpecial == -1))
             {
                 ShowNumberOfCombo(ComboLabelMessage.Combo);
             }
@@ -538,11 +538,11 @@ public class MatchControllerFunctions : MonoBehaviour
             // so the order does not change the label.
             variables.counterSecondary = -1;
 
-            if (variables.counterPrimary == -1 || variables.counterSpecial == -1)
+            if ((variables.counterPrimary == -1) ^ (variables.counterSpecial == -1))
             {
                 ShowNumberOfCombo(ComboLabelMessage.Combo);
             }
-            else if (variables.counterPrimary == -1 || variables.counterSpecial == -1)
+            else if (variables.counterPrimary == -1 && variables.counterSpecial == -1)
             {
                 ShowNumberOfCombo(ComboLabelMessage.Perfect);
             }
@@ -560,11 +560,11 @@ public class MatchControllerFunctions : MonoBehaviour
 
 			variables.counterSpecial = -1;
 
-            if (variables.counterSecondary == -1 || variables.counterPrimary == -1)
+            if ((variables.counterSecondary == -1) ^ (variables.counterPrimary == -1))
             {
                 ShowNumberOfCombo(ComboLabelMessage.Combo);
             }
-            else if (variables.counterSecondary == -1 || variables.counterPrimary == -1)
+            else if (variables.counterSecondary == -1 && variables.counterPrimary == -1)
             {
                 ShowNumberOfCombo(ComboLabelMessage.Perfect);
             }
@@ -1033,6 +1033,8 @@ public class MatchControllerFunctions : MonoBehaviour
 			// gives 20 - 9 = 11.
 			xpGained += (characterEnemy.RealLevel - characterPlayer.RealLevel)*3;
 			if(xpGained<10){xpGained=10;}
+			if(endMatchListener != null){endMatchListener(Gem.Owner.Player, ref expMatch, ref moneyMatch);}
+			xpGained += (int)expMatch;
 
 			characterPlayer.Experience += xpGained;
 

@@ -165,10 +165,12 @@ public class MatchMakingOffline : MonoBehaviour {
 
 		//Get Random Match 
 		bool found = false;
-		// Loops until a match is found. If every candidate is excluded, the loop never ends.
-		while (!found) {
+		// Loops until a match is found or every candidate has been drawn and excluded.
+		System.Collections.Generic.HashSet<CharacterTypeToPrefab.CharacterType> drawn = new System.Collections.Generic.HashSet<CharacterTypeToPrefab.CharacterType>();
+		while (!found && drawn.Count < myArray.Length -3) {
 			// The random range leaves out the last three enum values.
 			myType = (CharacterTypeToPrefab.CharacterType)myArray.GetValue(Random.Range(0, myArray.Length -3));
+			drawn.Add(myType);
 			string strType = myType.ToString();
 
 			//Don't return boss or bertocar

@@ -24,6 +24,7 @@ public class MessageLabel : MonoBehaviour
 
 	public void OnClick()
 	{
+		if(onClick != null){onClick(new PuppySharedData.MessageAction { Message = (int)Message, MatchId = MatchId });}
 	}
 
 	public delegate void MessageLabelEvent(PuppySharedData.MessageAction action);

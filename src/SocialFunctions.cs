@@ -205,7 +205,7 @@ public class SocialFunctions
             Debug.Log("Save text completed: ");
             Debug.Log(saveGame);
 
-            t.loadData("globalStatistics");
+            t.loadData("GlobalStatistics");
             TimeSpan elapsedTime = TimeSpan.FromSeconds(t.getData("TimePlayed"));
             builder = builder.WithUpdatedPlayedTime(elapsedTime);
 

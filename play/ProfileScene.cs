@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// The Profile scene: ProfileControl's point spreading, drawn with GUI (tap its buttons by screen point).
+/// </summary>
+public static class ProfileScene
+{
+	public static void Build()
+	{
+		Make.Obj("Main Camera", null, new Vector3(0, 0, -10)).AddComponent<Camera>();
+		ProfileControl profile = Make.Add<ProfileControl>("Profile");
+		profile.gameObject.AddComponent<AudioSource>();
+		profile.sub = new AudioClip { name = "sub" };
+		profile.add = new AudioClip { name = "add" };
+	}
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// The end of a story or survival match: shown like an online one.
+/// </summary>
+public class EndOfMatchOffline : EndOfMatch {
+}

@@ -1,0 +1,62 @@
+// Stand-in for the NGUI UI library: reveals its UILabel's text a few characters at a time on the engine's
+// simulated time; Finish shows the whole text at once. onFinished (if set) is called once the text is complete.
+using System;
+using UnityEngine;
+
+public class TypewriterEffect : MonoBehaviour
+{
+	public int charsPerSecond = 20;
+	public Action onFinished;
+
+	[NonSerialized] UILabel mLabel;
+	[NonSerialized] string mFullText;
+	[NonSerialized] float mShown;
+	[NonSerialized] bool mActive;
+	[NonSerialized] bool mFinished;
+
+	public bool isActive { get { return mActive; } }
+
+	void OnEnable()
+	{
+		mFullText = null;
+		mFinished = false;
+	}
+
+	void Update()
+	{
+		if (mFinished)
+			return;
+		if (mFullText == null)
+		{
+			mLabel = GetComponent<UILabel>();
+			if (mLabel == null)
+				return;
+			mFullText = mLabel.text;
+			mShown = 0f;
+			mActive = true;
+		}
+		mShown += Time.deltaTime * Mathf.Max(1, charsPerSecond);
+		int count = Mathf.Min((int)mShown, mFullText.Length);
+		mLabel.text = mFullText.Substring(0, count);
+		if (count >= mFullText.Length)
+			Complete();
+	}
+
+	public void Finish()
+	{
+		if (mFinished)
+			return;
+		if (mActive && mLabel != null)
+			mLabel.text = mFullText;
+		Complete();
+	}
+
+	void Complete()
+	{
+		mActive = false;
+		mFinished = true;
+		enabled = false;
+		if (onFinished != null)
+			onFinished();
+	}
+}

@@ -1,0 +1,223 @@
+// Stand-in for Unity's engine (UnityEngine): Debug (printed), Resources, assets (Sprite, Texture, TextAsset, AudioClip,
+// Material), AudioSource (printed), Renderer/SpriteRenderer, colliders, rigidbodies (velocity moves the object),
+// Physics2D, Camera (orthographic, 72 px per world unit at 720 px), attributes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public sealed class Debug
+	{
+		public static void Log(object message) { Console.Out.WriteLine(message); }
+		public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + message); }
+		public static void LogError(object message) { Console.Out.WriteLine("Error: " + message); }
+
+		public static void LogException(Exception e)
+		{
+			string at = e.StackTrace == null ? "" : " " + e.StackTrace.Split('\n')[0].Trim();
+			Console.Out.WriteLine("Error: " + e.GetType().Name + ": " + e.Message + at);
+		}
+	}
+
+	public sealed class Resources
+	{
+		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+		static readonly string[] images = { ".png", ".jpg", ".jpeg" };
+		static readonly string[] texts = { ".txt", ".json", ".xml", ".csv", ".bytes" };
+
+		public static Object Load(string path)
+		{
+			Object o;
+			if (cache.TryGetValue(path, out o)) return o;
+			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path.Replace('/', Path.DirectorySeparatorChar));
+			string name = Path.GetFileName(path);
+			foreach (string ext in images)
+				if (File.Exists(file + ext)) return cache[path] = new Texture2D { name = name };
+			foreach (string ext in texts)
+				if (File.Exists(file + ext)) return cache[path] = new TextAsset(File.ReadAllText(file + ext)) { name = name, bytes = File.ReadAllBytes(file + ext) };
+			return null;
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			Object o = Load(path);
+			if (typeof(T) == typeof(Sprite) && o is Texture) return (T)(Object)new Sprite { name = o.name };
+			return o as T;
+		}
+	}
+
+	public class Sprite : Object { }
+	public class Texture : Object { public int width = 64, height = 64; }
+	public class Texture2D : Texture { }
+	public class AudioClip : Object { public float length; }
+
+	public class TextAsset : Object
+	{
+		public TextAsset() : this("") { }
+		public TextAsset(string text) { this.text = text; }
+		public string text { get; private set; }
+		public byte[] bytes { get; internal set; }
+		public override string ToString() { return text; }
+	}
+
+	public class Material : Object
+	{
+		[NonSerialized] Dictionary<string, float> floats = new Dictionary<string, float>();
+		public Color color = Color.white;
+		public Material() { }
+		public Material(Material source) { name = source.name; color = source.color; floats = new Dictionary<string, float>(source.floats); }
+		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
+		public float GetFloat(string propertyName) { float v; return floats.TryGetValue(propertyName, out v) ? v : 0f; }
+		public bool HasProperty(string propertyName) { return floats.ContainsKey(propertyName); }
+		internal override Object CloneAsset() { return new Material(this); }
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public bool loop, mute;
+		[NonSerialized] bool playing;
+		public bool isPlaying { get { return playing; } }
+		public void PlayOneShot(AudioClip clip) { Console.Out.WriteLine("Sound: " + (clip == null ? "null" : clip.name)); }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { PlayOneShot(clip); }
+		public void Play() { playing = true; PlayOneShot(clip); }
+		public void Stop() { playing = false; }
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material sharedMaterial;
+		public int sortingOrder;
+		public string sortingLayerName = "Default";
+		[NonSerialized] Material instance;
+		internal override bool IsOn { get { return enabled; } }
+
+		// Like Unity, reading material gives this renderer its own copy of the shared material.
+		public Material material
+		{
+			get { if (instance == null) instance = sharedMaterial == null ? new Material() : new Material(sharedMaterial); return instance; }
+			set { instance = value; }
+		}
+	}
+
+	public sealed class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = Color.white;
+		public bool flipX, flipY;
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled = true;
+		internal override bool IsOn { get { return enabled; } }
+	}
+
+	public class BoxCollider : Collider { public Vector3 size = Vector3.one; public Vector3 center; }
+	public class Collider2D : Behaviour { public Vector2 offset; }
+	public sealed class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
+
+	// Gravity follows Unity's defaults (Rigidbody.useGravity true, Rigidbody2D.gravityScale 1) unless kinematic.
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity;
+		public bool useGravity = true;
+		public bool isKinematic;
+
+		internal override void Tick(float dt)
+		{
+			if (isKinematic) return;
+			if (useGravity) velocity += new Vector3(0f, -9.81f * dt, 0f);
+			transform.position += velocity * dt;
+		}
+	}
+
+	public sealed class Rigidbody2D : Component
+	{
+		public Vector2 velocity;
+		public float gravityScale = 1f;
+		public bool isKinematic;
+
+		internal override void Tick(float dt)
+		{
+			if (isKinematic) return;
+			velocity += new Vector2(0f, -9.81f * gravityScale * dt);
+			transform.position += (Vector3)(velocity * dt);
+		}
+	}
+
+	public struct RaycastHit2D
+	{
+		public Collider2D collider { get; internal set; }
+		public Vector2 point { get; internal set; }
+		public Transform transform { get { return collider == null ? null : collider.transform; } }
+		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
+	}
+
+	public class Physics2D
+	{
+		// The topmost (last created) enabled BoxCollider2D on an active object whose rectangle contains origin.
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
+		{
+			List<Object> all = Engine.FindAll(typeof(BoxCollider2D));
+			for (int i = all.Count - 1; i >= 0; i--)
+			{
+				BoxCollider2D b = (BoxCollider2D)all[i];
+				if (!b.enabled) continue;
+				Vector3 s = b.transform.lossyScale, p = b.transform.position;
+				float hw = Math.Abs(b.size.x * s.x) / 2, hh = Math.Abs(b.size.y * s.y) / 2;
+				float cx = p.x + b.offset.x * s.x, cy = p.y + b.offset.y * s.y;
+				if (Math.Abs(origin.x - cx) <= hw && Math.Abs(origin.y - cy) <= hh) return new RaycastHit2D { collider = b, point = origin };
+			}
+			return new RaycastHit2D();
+		}
+
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction); }
+	}
+
+	public sealed class Camera : Behaviour
+	{
+		public bool orthographic = true;
+		public float orthographicSize = 5f;
+		public Color backgroundColor = Color.black;
+
+		public static Camera main
+		{
+			get
+			{
+				foreach (Object o in Engine.FindAll(typeof(Camera))) if (((Camera)o).enabled) return (Camera)o;
+				return null;
+			}
+		}
+
+		float PixelsPerUnit { get { return Screen.height / (2f * orthographicSize); } }
+
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			Vector3 c = transform.position;
+			return new Vector3(c.x + (position.x - Screen.width / 2f) / PixelsPerUnit, c.y + (position.y - Screen.height / 2f) / PixelsPerUnit, c.z);
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 c = transform.position;
+			return new Vector3((position.x - c.x) * PixelsPerUnit + Screen.width / 2f, (position.y - c.y) * PixelsPerUnit + Screen.height / 2f, position.z - c.z);
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } public RequireComponent(Type a, Type b) { } }
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+}
