@@ -74,10 +74,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject g in objects.ToArray())
-				if (!g.InPrefab()) g.destroyed = true;
-			foreach (Component c in comps.ToArray())
-				if (c.go == null || c.go.destroyed) c.destroyed = true;
-			Compact();
+				if (!g.destroyed && g.transform.parentT == null && !g.isPrefabRoot) DestroyNow(g);
 			coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
 			pendingLoad = null; pendingAsync = null; building = 0;
 			QuitRequested = false; FrameCount = 0;
