@@ -156,9 +156,12 @@ public static class Host
 		foreach (SpriteRenderer renderer in o.GetComponents<SpriteRenderer>())
 			if (renderer.sprite != null)
 				s.Append(" sprite=").Append(renderer.sprite.name);
-		foreach (Animator animator in o.GetComponents<Animator>())
+		foreach (Animator animator in o.GetComponents<Animator>()) {
 			if (!string.IsNullOrEmpty(animator.CurrentState))
 				s.Append(" state=").Append(animator.CurrentState);
+			if (animator.runtimeAnimatorController != null)
+				s.Append(" controller=").Append(animator.runtimeAnimatorController.name);
+		}
 		return s.ToString();
 	}
 

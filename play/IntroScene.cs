@@ -42,10 +42,12 @@ public static class IntroScene
 		GameObject[] kept = {
 			data,
 			Make.Add<ServerDataManager>("ServerDataManager").gameObject,
-			Make.Add<OnQuitActions>("OnQuitActions").gameObject,
-			Make.Add<PlayGamesPersistentData>("PlayGamesPersistentData").gameObject
+			Make.Add<OnQuitActions>("OnQuitActions").gameObject
 		};
-		foreach (GameObject go in kept)
-			Object.DontDestroyOnLoad(go);
+		Make.Add<PlayGamesPersistentData>("PlayGamesPersistentData");
+		// In the Intro their own Start keeps them; started on a later scene, the host keeps them through that scene's load.
+		if (Application.loadedLevelName != "Intro")
+			foreach (GameObject go in kept)
+				Object.DontDestroyOnLoad(go);
 	}
 }

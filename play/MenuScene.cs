@@ -30,9 +30,16 @@ public static class MenuScene
 			Make.Button("Achievements", selector.gameObject, text => SocialFunctions.ShowAchievements())
 		};
 		selector.scenes = new[] { "CharacterSelector", "", "" };
-		foreach (GameObject button in selector.buttons) {
-			GameObject b = button;
-			b.AddComponent<TweenTransform>();
+		// Each button slides in from the left to its place (inactive anchors, as the inspector's from and to).
+		GameObject offscreen = Make.Obj("ButtonsOffscreen", selector.gameObject, new Vector3(-800, 0, 0));
+		offscreen.SetActive(false);
+		for (int i = 0; i < selector.buttons.Length; i++) {
+			GameObject b = selector.buttons[i];
+			TweenTransform tween = b.AddComponent<TweenTransform>();
+			tween.from = offscreen.transform;
+			tween.to = Make.Obj(b.name + "Place", selector.gameObject, new Vector3(0, 100 - 100 * i, 0)).transform;
+			tween.to.gameObject.SetActive(false);
+			tween.duration = 0.5f;
 			Make.Wire(b, text => selector.TouchMenuButton(b));
 		}
 

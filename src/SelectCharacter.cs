@@ -13,7 +13,8 @@ public class SelectCharacter : SelectCharacterAbstract
 
 	protected override void OwnConfirmCharacter()
 	{
-		characterLoader.SaveCharacterToPlayerPrefs(characterSelected.type, character);
+		// As saved: the upgrades and the skin chosen since the last swipe are there, not in character.
+		characterLoader.SaveCharacterToPlayerPrefs(characterSelected.type, characterLoader.LoadFromPlayerPrefs(characterSelected.type));
 		Application.LoadLevel("SearchingMatch");
 	}
 }

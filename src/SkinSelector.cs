@@ -19,9 +19,12 @@ public class SkinSelector : MonoBehaviour {
 
 		if(skin != null && skin.unlocked)
 		{
-			Character character = characterController.character;
+			// The saved record, not the one shown since the last swipe: points spent since then stay.
+			Character character = characterLoader.LoadFromPlayerPrefs(characterController.characterSelected.type);
 			character.SelectedSkin = skinId;
 			characterLoader.SaveCharacterToPlayerPrefs(character.Type, character);
+			// The upgrader reloads it, so its next point keeps this skin.
+			characterController.characterLevelUpgrader.OnCharacterChanged(true);
 			skinManager.UpdateSkin(skinId);
 		}
 		else

@@ -58,11 +58,17 @@ namespace UnityEngine
 
 		public static IEnumerable<GameObject> SceneObjects { get { return objects.FindAll(IsLive); } }
 
+		// As Unity's messages: a handler may leave out the parameter (OnApplicationPause()).
 		public static void Broadcast(string method, params object[] args)
 		{
 			foreach (GameObject g in SceneObjects)
 				foreach (Component c in g.components.ToArray())
-					if (c is MonoBehaviour && !c.destroyed) Invoke(c, Find(c.GetType(), method, args.Length), args);
+					if (c is MonoBehaviour && !c.destroyed)
+					{
+						MethodInfo m = Find(c.GetType(), method, args.Length);
+						if (m != null) Invoke(c, m, args);
+						else Invoke(c, Find(c.GetType(), method, 0), null);
+					}
 		}
 
 		public static void Run(float seconds)
