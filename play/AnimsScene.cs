@@ -103,7 +103,7 @@ public static class AnimsScene
 	}
 
 	/// <summary>
-	/// The skin's clips with the events the bench's animator gives them: idle ends with ChangeSpeed; walk starts
+	/// The skin's clips with the events the bench's animator gives them: idle (3 s) ends with ChangeSpeed; walk starts
 	/// EnableTweenMoveForWalk; an attack moves forward (MoveFighterForward), lands its hit with its effect and
 	/// Wwise sound (PlayHitEffect, LaunchWwiseSoundEvent; the combos' first hits with AlertOpponentHit) and goes
 	/// back to idle (PlayAnotherAnimation); win shows the child effect with a sound and stops (PlayChildrenAnimation,
@@ -114,7 +114,9 @@ public static class AnimsScene
 		Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 		foreach (AnimationClip c in skin.clips)
 			clips[c.name] = new AnimationClip(c.name, c.length, c.events.ToArray());
-		Event(clips["idle"], clips["idle"].length, "ChangeSpeed");
+		// ChangeSpeed changes the speed only 2.5 to 3.5 s after its last change: the bench's idle lasts 3 s.
+		clips["idle"] = new AnimationClip("idle", 3f, clips["idle"].events.ToArray());
+		Event(clips["idle"], 3f, "ChangeSpeed");
 		Event(clips["walk"], 0, "EnableTweenMoveForWalk");
 		Attack(clips["attack1"], AttackType.attack1_hit1);
 		Attack(clips["attack2"], AttackType.attack2_hit1);

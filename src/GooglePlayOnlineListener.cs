@@ -65,7 +65,7 @@ public class GooglePlayOnlineListener : RealTimeMultiplayerListener
 
     static string GetString(byte[] bytes)
     {
-        char[] chars = new char[bytes.Length];
+        char[] chars = new char[(bytes.Length - 1) / sizeof(char)];
         //We start on position 1 of the bytes array because we don't need the header to convert the string
         System.Buffer.BlockCopy(bytes, 1, chars, 0, bytes.Length-1);
         return new string(chars);

@@ -90,15 +90,22 @@ public class SavesAndEffectsTests
 	[Fact]
 	public void ATurnOfTenFailedTilesReportsItsAchievement()
 	{
-		Play.Start("Game", Match.Concat(new[] { "PlayerCharacterType=Dinnamite" }).ToArray());
-		// Ten missed tiles need ten tiles outside the patterns: the fighter's points are set to 2, 2 and 2.
-		Character player = GameObject.Find("PlayerPivot").GetComponentInChildren<Character>();
-		player.pointsPrimary = player.pointsSecondary = player.pointsSpecial = 2;
-		Play.Type("wait 4");
-		List<int> patterns = Patterns();
-		string output = TapTiles(Enumerable.Range(0, 16).Where(t => !patterns.Contains(t)));
-		Assert.Contains("Play Games: achievement ACHIEVEMENT_ID_FAIL_ALL_ONE_TURN progress 100", output);
-		Assert.DoesNotContain("PERFECT_ONE_TURN", output);
+		// Ten missed tiles need ten tiles outside the patterns: for this test the fighter's points are 2, 2 and 2.
+		Character prefab = Prefabs.Characters[CharacterTypeToPrefab.CharacterType.Dinnamite].GetComponent<Character>();
+		float[] points = { prefab.pointsPrimary, prefab.pointsSecondary, prefab.pointsSpecial };
+		prefab.pointsPrimary = prefab.pointsSecondary = prefab.pointsSpecial = 2;
+		try {
+			Play.Start("Game", Match.Concat(new[] { "PlayerCharacterType=Dinnamite" }).ToArray());
+			Play.Type("wait 3");
+			List<int> patterns = Patterns();
+			string output = TapTiles(Enumerable.Range(0, 16).Where(t => !patterns.Contains(t)));
+			Assert.Contains("Play Games: achievement ACHIEVEMENT_ID_FAIL_ALL_ONE_TURN progress 100", output);
+			Assert.DoesNotContain("PERFECT_ONE_TURN", output);
+		} finally {
+			prefab.pointsPrimary = points[0];
+			prefab.pointsSecondary = points[1];
+			prefab.pointsSpecial = points[2];
+		}
 	}
 
 	[Fact]
@@ -145,30 +152,35 @@ public class SavesAndEffectsTests
 		Play.Start("Anims");
 		Animator fighter1 = GameObject.Find("Fighter1").GetComponent<Animator>(), fighter2 = GameObject.Find("Fighter2").GetComponent<Animator>();
 		Transform camera = Camera.main.transform;
-		string output = Play.Type("wait 0.1", "click Fighter1 attack1", "wait 0.4");
+		Play.Type("wait 3.1");
+		Assert.InRange(fighter1.speed, 0.9f, 1.1f);
+		Assert.NotEqual(1, fighter1.speed);
+		fighter1.speed = fighter2.speed = 1;
+		string output = Play.Type("click Fighter1 attack1", "wait 0.4");
 		Assert.Equal("hit1", fighter2.CurrentState);
 		Assert.NotEqual(new Vector3(0, 0, -10), camera.position);
 		Assert.Equal(-2, GameObject.Find("Pivot1").transform.localPosition.z);
 		Assert.True(GameObject.Find("attack1_hit1").activeSelf);
 		Assert.Contains("Wwise event: Play_Hit", output);
 
-		output = Play.Type("wait 1", "click Fighter1 attack_combo3", "wait 2");
-		Assert.Equal(new Vector3(0, 0, 0), camera.position);
+		Play.Type("wait 1", "click Fighter1 attack_combo3", "wait 0.4");
+		Assert.Equal("hit1", fighter2.CurrentState);
+		Assert.Equal(20, fighter2.GetComponent<PlayerFighter>().LifePoints);
+		output = Play.Type("wait 1.6");
+		Assert.Equal(new Vector3(0, 0, -10), camera.position);
 		Assert.Contains("Playing dead animation", output);
 		Assert.Equal("dead1", fighter2.CurrentState);
 		Assert.Equal(0, fighter2.speed);
 		Assert.Equal(0, GameObject.Find("Fighter2Life").GetComponent<UISlider>().value);
 		Assert.Equal("idle", fighter1.CurrentState);
 
-		output = Play.Type("click Fighter1 win", "wait 1.1", "click Fighter1 walk", "wait 1");
+		output = Play.Type("click Fighter1 win", "wait 1.2", "click Fighter1 walk", "wait 1");
 		Assert.Contains("Sound: win", output);
 		Assert.True(GameObject.Find("Effect").activeSelf);
 		Assert.Equal(0, fighter1.speed);
 		Assert.Equal(-1.8f, GameObject.Find("Pivot1").transform.localPosition.x, 3);
-		fighter1.speed = 1;
-		Play.Type("click Pivot1", "wait 1.1");
+		Play.Type("click Pivot1", "wait 0.1");
 		Assert.Equal("idle", fighter1.CurrentState);
-		Assert.NotEqual(1, fighter1.speed);
 	}
 
 	[Fact]

@@ -4,7 +4,8 @@
 // there it listens and waits for the other player. The one who listened is participant "p1", the one who
 // connected "p2" (both see [p1, p2]). Frames: 4-byte big-endian length, a kind byte, the payload. Every callback
 // is queued from the socket threads and runs on the frame loop. A peer that calls LeaveRoom is reported with
-// OnParticipantLeft; a connection lost without that, with OnPeersDisconnected.
+// OnParticipantLeft; a connection lost without that, with OnPeersDisconnected. Pausing the app drops its room
+// (the service disconnects a player whose app goes to the background): the other side sees the connection lost.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -149,6 +150,17 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 			Debug.Log("Play Games: left the room");
 			PlayGamesRunner.Ensure();
 			PlayGamesRunner.Post(() => r.listener.OnLeftRoom());
+		}
+
+		// The app paused: the room is gone without a word to the peer, and no callback comes to this side.
+		internal void Drop()
+		{
+			Room r = room;
+			if (r == null || r.left)
+				return;
+			room = null;
+			Close(r, false);
+			Debug.Log("Play Games: the app paused, the room connection is lost");
 		}
 
 		static void Close(Room r, bool tellPeer)

@@ -1,8 +1,9 @@
 // Stand-in for Google Play Games (sign-in and game services): runs the services' callbacks on the frame loop.
 // Callbacks are queued from any thread (the room's socket threads too) and run in the Update of a hidden
-// object kept across scene loads.
+// object kept across scene loads, which also drops the real-time room when the app pauses.
 using System;
 using System.Collections.Generic;
+using GooglePlayGames.BasicApi.Multiplayer;
 using UnityEngine;
 
 namespace GooglePlayGames
@@ -43,6 +44,13 @@ namespace GooglePlayGames
 		{
 			lock (queue)
 				queue.Enqueue(action);
+		}
+
+		void OnApplicationPause(bool paused)
+		{
+			LoopbackRealTimeClient realTime = PlayGamesPlatform.Instance.RealTime as LoopbackRealTimeClient;
+			if (paused && realTime != null)
+				realTime.Drop();
 		}
 
 		void Update()
