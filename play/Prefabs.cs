@@ -39,7 +39,7 @@ public static class Prefabs
 		new Fighter { type = CharacterType.Kassandra, name = "Kassandra", description = "Fast kicks from the temple steps.", arena = "Temple",
 			primary = 2, secondary = 4, special = 5, attack = 9, defense = 10, life = 42 },
 		new Fighter { type = CharacterType.XRaptor, name = "X-Raptor", description = "Half lizard, all teeth.", arena = "Jungle",
-			primary = 3, secondary = 3, special = 5, attack = 10, defense = 11, life = 39 },
+			primary = 2, secondary = 2, special = 2, attack = 10, defense = 11, life = 39 },
 		new Fighter { type = CharacterType.Fightonator, name = "Fightonator", description = "A robot built for one thing.", arena = "Factory",
 			primary = 4, secondary = 3, special = 5, attack = 12, defense = 10, life = 38, unlocked = false, unlockedBy = CharacterType.Kassandra },
 		new Fighter { type = CharacterType.Moolk, name = "Moolk", description = "The boss at the end of the story.", arena = "Lair",

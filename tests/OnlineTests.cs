@@ -118,7 +118,8 @@ public class OnlineTests
 			Assert.NotEqual(PlayerPrefs.GetString("TurnOrder"), match.PeerPref("TurnOrder"));
 
 			// The peer taps its grid blindly (an attack if it is first, a failed defense otherwise): it cannot knock out 20 life.
-			match.Until(() => false || Time.timeSinceLevelLoad > 1, 3);
+			Stopwatch loaded = Stopwatch.StartNew();
+			match.Until(() => loaded.Elapsed.TotalSeconds > 1, 3);
 			match.Peer(new[] { 510, 597, 683, 770 }.SelectMany(x => new[] { 382, 295, 209, 122 }.Select(y => "tap " + x + " " + y)).ToArray());
 			Variables v = UnityEngine.Object.FindObjectOfType<Variables>();
 			match.Until(() => v.playing && v.showingBattleGrid && UnityEngine.Object.FindObjectOfType<GameControl>().touchCounter == 10, 15);

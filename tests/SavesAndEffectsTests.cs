@@ -90,22 +90,13 @@ public class SavesAndEffectsTests
 	[Fact]
 	public void ATurnOfTenFailedTilesReportsItsAchievement()
 	{
-		// Ten missed tiles need ten tiles outside the patterns: for this test the fighter's points are 2, 2 and 2.
-		Character prefab = Prefabs.Characters[CharacterTypeToPrefab.CharacterType.Dinnamite].GetComponent<Character>();
-		float[] points = { prefab.pointsPrimary, prefab.pointsSecondary, prefab.pointsSpecial };
-		prefab.pointsPrimary = prefab.pointsSecondary = prefab.pointsSpecial = 2;
-		try {
-			Play.Start("Game", Match.Concat(new[] { "PlayerCharacterType=Dinnamite" }).ToArray());
-			Play.Type("wait 3");
-			List<int> patterns = Patterns();
-			string output = TapTiles(Enumerable.Range(0, 16).Where(t => !patterns.Contains(t)));
-			Assert.Contains("Play Games: achievement ACHIEVEMENT_ID_FAIL_ALL_ONE_TURN progress 100", output);
-			Assert.DoesNotContain("PERFECT_ONE_TURN", output);
-		} finally {
-			prefab.pointsPrimary = points[0];
-			prefab.pointsSecondary = points[1];
-			prefab.pointsSpecial = points[2];
-		}
+		// Ten missed tiles need ten tiles outside the patterns: X-Raptor's are 2, 2 and 2.
+		Play.Start("Game", Match.Concat(new[] { "PlayerCharacterType=XRaptor" }).ToArray());
+		Play.Type("wait 3");
+		List<int> patterns = Patterns();
+		string output = TapTiles(Enumerable.Range(0, 16).Where(t => !patterns.Contains(t)));
+		Assert.Contains("Play Games: achievement ACHIEVEMENT_ID_FAIL_ALL_ONE_TURN progress 100", output);
+		Assert.DoesNotContain("PERFECT_ONE_TURN", output);
 	}
 
 	[Fact]
