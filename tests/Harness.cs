@@ -49,7 +49,8 @@ public static class Play
 		});
 	}
 
-	static string Capture(Action run)
+	/// <summary>Runs that and answers what the program printed.</summary>
+	public static string Capture(Action run)
 	{
 		TextWriter before = Console.Out;
 		StringWriter output = new StringWriter();

@@ -15,19 +15,6 @@ public class SavesAndEffectsTests
 
 	static string SaveFile { get { return PlayerPrefs.FilePath + ".save"; } }
 
-	static string Output(Action run)
-	{
-		TextWriter before = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		try {
-			run();
-		} finally {
-			Console.SetOut(before);
-		}
-		return output.ToString();
-	}
-
 	/// <summary>The player's three patterns of the turn under way, as the match keeps them.</summary>
 	static List<int> Patterns()
 	{
@@ -105,7 +92,7 @@ public class SavesAndEffectsTests
 		Play.Start("Intro");
 		Play.Type("wait 0.2");
 		PlayGamesPersistentData.Instance.UserLogged = false;
-		string before = Output(() => {
+		string before = Play.Capture(() => {
 			SocialFunctions.IncrementAchievement(SocialFunctions.Achievements.perfect_one_turn);
 			SocialFunctions.IncrementAchievement(SocialFunctions.Achievements.kill_100_vinnie);
 			SocialFunctions.SavePlayerPrefsToCloud();
@@ -116,7 +103,7 @@ public class SavesAndEffectsTests
 		Assert.False(File.Exists(SaveFile));
 
 		PlayGamesPersistentData.Instance.UserLogged = true;
-		string after = Output(() => SocialFunctions.IncrementAchievement(SocialFunctions.Achievements.kill_100_vinnie, 3));
+		string after = Play.Capture(() => SocialFunctions.IncrementAchievement(SocialFunctions.Achievements.kill_100_vinnie, 3));
 		Assert.Contains("Play Games: achievement ACHIEVEMENT_ID_KILL_100_VINNIE incremented by 3", after);
 	}
 
