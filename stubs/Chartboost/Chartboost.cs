@@ -8,8 +8,7 @@ namespace ChartboostSDK
 {
 	public enum CBImpressionError
 	{
-		Internal,
-		NoAdFound
+		Internal
 	}
 
 	public class CBLocation

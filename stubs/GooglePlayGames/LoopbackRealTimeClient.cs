@@ -76,10 +76,10 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 			}
 		}
 
-		// True from CreateQuickGame until LeaveRoom: waiting for the other player or playing.
+		// True from CreateQuickGame until LeaveRoom or the other player's departure: waiting for the other player or playing.
 		public bool IsInRoom
 		{
-			get { return room != null && !room.left; }
+			get { return room != null && !room.left && !room.peerGone; }
 		}
 
 		public void CreateQuickGame(uint minOpponents, uint maxOpponents, uint variant, RealTimeMultiplayerListener listener)

@@ -14,8 +14,6 @@ public class TypewriterEffect : MonoBehaviour
 	[NonSerialized] bool mActive;
 	[NonSerialized] bool mFinished;
 
-	public bool isActive { get { return mActive; } }
-
 	void OnEnable()
 	{
 		mFullText = null;

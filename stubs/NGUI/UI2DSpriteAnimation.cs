@@ -3,6 +3,4 @@ using UnityEngine;
 
 public class UI2DSpriteAnimation : MonoBehaviour
 {
-	public int framerate = 20;
-	public Sprite[] frames;
 }

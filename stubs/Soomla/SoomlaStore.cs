@@ -8,11 +8,9 @@ namespace Soomla.Store
 	public class SoomlaStore
 	{
 		public static bool Initialized { get; private set; }
-		public static IStoreAssets Assets { get; private set; }
 
 		public static bool Initialize(IStoreAssets storeAssets)
 		{
-			Assets = storeAssets;
 			Initialized = true;
 			Debug.Log("Soomla store initialized, version " + storeAssets.GetVersion() + " (billing unavailable)");
 			return true;

@@ -3,14 +3,10 @@ namespace Soomla.Store
 {
 	public class VirtualItem
 	{
-		public string Name;
-		public string Description;
 		public string ItemId;
 
 		public VirtualItem(string name, string description, string itemId)
 		{
-			Name = name;
-			Description = description;
 			ItemId = itemId;
 		}
 	}
@@ -33,6 +29,5 @@ namespace Soomla.Store
 	public interface IStoreAssets
 	{
 		int GetVersion();
-		VirtualCurrency[] GetCurrencies();
 	}
 }

@@ -15,11 +15,8 @@ namespace UnityEngine
 		[NonSerialized] string state;
 
 		public string CurrentState { get { return state; } }
-		public AnimationClip CurrentClip { get { return clip; } }
-		public float CurrentTime { get { return clipTime; } }
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
-		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
@@ -57,16 +54,13 @@ namespace UnityEngine
 	public class RuntimeAnimatorController : Object
 	{
 		public List<AnimationClip> clips = new List<AnimationClip>();
-		public RuntimeAnimatorController() { }
 		public RuntimeAnimatorController(string name, params AnimationClip[] clips) { this.name = name; this.clips.AddRange(clips); }
-		public AnimationClip[] animationClips { get { return clips.ToArray(); } }
 	}
 
 	public class AnimationClip : Object
 	{
 		public float length;
 		public List<AnimationEvent> events = new List<AnimationEvent>();
-		public AnimationClip() { }
 		public AnimationClip(string name, float length, params AnimationEvent[] events) { this.name = name; this.length = length; this.events.AddRange(events); }
 		public void AddEvent(AnimationEvent e) { events.Add(e); }
 	}
@@ -79,7 +73,6 @@ namespace UnityEngine
 		public float floatParameter;
 		public int intParameter;
 		public Object objectReferenceParameter;
-		public AnimationEvent() { }
 		public AnimationEvent(float time, string functionName, string stringParameter = null) { this.time = time; this.functionName = functionName; this.stringParameter = stringParameter; }
 	}
 }

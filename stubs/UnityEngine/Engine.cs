@@ -21,7 +21,7 @@ namespace UnityEngine
 		static string pendingLoad;
 		static AsyncOperation pendingAsync;
 
-		class InvokeEntry { public MonoBehaviour owner; public string method; public double due; public float repeat; }
+		class InvokeEntry { public MonoBehaviour owner; public string method; public double due; }
 
 		public static bool QuitRequested { get; internal set; }
 		public static int FrameCount { get; private set; }
@@ -71,12 +71,6 @@ namespace UnityEngine
 					}
 		}
 
-		public static void Run(float seconds)
-		{
-			int n = (int)Math.Ceiling(seconds / Time.fixedStep - 1e-4);
-			for (int i = 0; i < n; i++) Frame();
-		}
-
 		public static void Reset()
 		{
 			foreach (GameObject g in objects.ToArray())
@@ -102,7 +96,7 @@ namespace UnityEngine
 				{
 					c.started = true;
 					object r = Invoke(c, Find(c.GetType(), "Start", 0), null);
-					if (r is IEnumerator) StartCoroutine((MonoBehaviour)c, (IEnumerator)r, "Start");
+					if (r is IEnumerator) StartCoroutine((MonoBehaviour)c, (IEnumerator)r);
 				}
 			CallAll("Update");
 			RunInvokes();
@@ -219,8 +213,8 @@ namespace UnityEngine
 			if (c is MonoBehaviour) Invoke(c, Find(c.GetType(), method, 0), null);
 		}
 
-		// Calls a 0- or 1-parameter method by name (SendMessage, Invoke, StartCoroutine(string), animation events).
-		internal static object CallMethod(Component c, string name, object value, bool logMissing)
+		// Calls a 0- or 1-parameter method by name (Invoke, StartCoroutine(string)).
+		internal static object CallMethod(Component c, string name, object value)
 		{
 			MethodInfo[] all = Methods(c.GetType(), name);
 			MethodInfo zero = null, one = null;
@@ -237,7 +231,7 @@ namespace UnityEngine
 				return Invoke(c, one, new[] { arg });
 			}
 			if (zero != null) return Invoke(c, zero, null);
-			if (logMissing) Debug.LogError("Method '" + name + "' not found on " + c.GetType().Name);
+			Debug.LogError("Method '" + name + "' not found on " + c.GetType().Name);
 			return null;
 		}
 
@@ -265,9 +259,9 @@ namespace UnityEngine
 		}
 
 		// ---------- coroutines ----------
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			Coroutine co = new Coroutine { owner = owner, routine = routine, method = method };
+			Coroutine co = new Coroutine { owner = owner };
 			if (routine == null) { co.done = true; return co; }
 			if (!IsLive(owner.gameObject))
 			{
@@ -330,10 +324,10 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c.done);
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> which)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in coroutines.ToArray())
-				if (co.owner == owner && !co.done && which(co)) Finish(co);
+				if (co.owner == owner && !co.done) Finish(co);
 		}
 
 		static void StopCoroutines(GameObject g)
@@ -343,19 +337,14 @@ namespace UnityEngine
 		}
 
 		// ---------- Invoke ----------
-		internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
 		{
-			invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.now + delay, repeat = repeat });
+			invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.now + delay });
 		}
 
-		internal static void CancelInvokes(MonoBehaviour owner, string method)
+		internal static void CancelInvokes(MonoBehaviour owner)
 		{
-			invokes.RemoveAll(e => e.owner == owner && (method == null || e.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Exists(e => e.owner == owner && e.method == method);
+			invokes.RemoveAll(e => e.owner == owner);
 		}
 
 		static void RunInvokes()
@@ -364,8 +353,8 @@ namespace UnityEngine
 			{
 				if (e.owner.destroyed) { invokes.Remove(e); continue; }
 				if (Time.now + Eps < e.due || !invokes.Contains(e)) continue;
-				if (e.repeat > 0) e.due += e.repeat; else invokes.Remove(e);
-				if (IsLive(e.owner.gameObject)) CallMethod(e.owner, e.method, null, true);
+				invokes.Remove(e);
+				if (IsLive(e.owner.gameObject)) CallMethod(e.owner, e.method, null);
 			}
 		}
 
@@ -415,7 +404,7 @@ namespace UnityEngine
 			if (c.enableCalled) { c.enableCalled = false; Call(c, "OnDisable"); }
 			if (c.awoken) Call(c, "OnDestroy");
 			c.destroyed = true;
-			if (c is MonoBehaviour) { StopCoroutines((MonoBehaviour)c, x => true); CancelInvokes((MonoBehaviour)c, null); }
+			if (c is MonoBehaviour) { StopCoroutines((MonoBehaviour)c); CancelInvokes((MonoBehaviour)c); }
 		}
 
 		static void Compact()
@@ -465,7 +454,6 @@ namespace UnityEngine
 			map[src.transform] = n.transform;
 			n.transform.localPosition = src.transform.localPosition;
 			n.transform.localScale = src.transform.localScale;
-			n.transform.localRotation = src.transform.localRotation;
 			if (parent != null) { n.transform.parentT = parent; parent.children.Add(n.transform); }
 			foreach (Component c in src.components)
 			{
@@ -543,23 +531,17 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float time { get { return (float)now; } }
 		public static float deltaTime { get { return fixedStep * timeScale; } }
-		public static float unscaledDeltaTime { get { return fixedStep; } }
 		public static float realtimeSinceStartup { get { return (float)real; } }
-		public static float unscaledTime { get { return (float)real; } }
-		public static float fixedDeltaTime { get { return fixedStep; } }
-		public static int frameCount { get { return Engine.FrameCount; } }
 		internal static void Advance() { now += (double)fixedStep * timeScale; real += fixedStep; }
 		internal static void Reset() { now = 0; real = 0; timeScale = 1f; }
 	}
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public sealed class Application
 	{
 		public static string loadedLevelName { get; internal set; }
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
 		public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.RequestLoadAsync(levelName); }
 
@@ -584,8 +566,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator routine;
-		internal string method;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
 		internal int waitFrame;
@@ -598,30 +578,5 @@ namespace UnityEngine
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
-	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return !predicate(); } }
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return predicate(); } }
 	}
 }

@@ -7,49 +7,38 @@ namespace UnityEngine
 	public sealed class Input
 	{
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
-		static bool mouseDown, mouseUp, mouseHeld;
+		static bool mouseDown, mouseUp;
 		static Touch[] _touches = new Touch[0];
 
 		public static Vector3 mousePosition { get; private set; }
 		public static Touch[] touches { get { return _touches; } }
-		public static int touchCount { get { return _touches.Length; } }
-		public static Touch GetTouch(int index) { return _touches[index]; }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool anyKeyDown { get { return keys.Count > 0 || mouseDown; } }
-		public static bool GetMouseButton(int button) { return button == 0 && (mouseHeld || mouseDown); }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 
 		// Host hooks: the state holds for the next frame.
 		public static void PressKey(KeyCode k) { keys.Add(k); }
-		public static void MouseDown(Vector3 screenPos) { mousePosition = screenPos; mouseDown = true; mouseHeld = true; }
-		public static void MouseUp(Vector3 screenPos) { mousePosition = screenPos; mouseUp = true; mouseHeld = false; }
+		public static void MouseDown(Vector3 screenPos) { mousePosition = screenPos; mouseDown = true; }
+		public static void MouseUp(Vector3 screenPos) { mousePosition = screenPos; mouseUp = true; }
 		public static void MouseMove(Vector3 screenPos) { mousePosition = screenPos; }
-		public static void SetTouches(Touch[] t) { _touches = t ?? new Touch[0]; }
 
 		internal static void EndFrame() { keys.Clear(); mouseDown = false; mouseUp = false; _touches = new Touch[0]; }
-		internal static void Clear() { EndFrame(); mouseHeld = false; mousePosition = Vector3.zero; }
+		internal static void Clear() { EndFrame(); mousePosition = Vector3.zero; }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended, Canceled }
 
 	public struct Touch
 	{
-		public Touch(Vector2 position, TouchPhase phase) : this() { this.position = position; this.phase = phase; tapCount = 1; }
 		public Vector2 position { get; set; }
 		public TouchPhase phase { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public int fingerId { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public sealed class Screen
 	{
 		public static int width = 1280;
 		public static int height = 720;
-		public static float dpi = 160f;
 	}
 
 	public enum KeyCode
@@ -61,7 +50,7 @@ namespace UnityEngine
 		Menu = 319, Mouse0 = 323, Mouse1, Mouse2
 	}
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum FontStyle { Normal, Bold }
 
 	public sealed class GUIStyle
 	{

@@ -35,29 +35,20 @@ namespace UnityEngine
 			foreach (string ext in images)
 				if (File.Exists(file + ext)) return cache[path] = new Texture2D { name = name };
 			foreach (string ext in texts)
-				if (File.Exists(file + ext)) return cache[path] = new TextAsset(File.ReadAllText(file + ext)) { name = name, bytes = File.ReadAllBytes(file + ext) };
+				if (File.Exists(file + ext)) return cache[path] = new TextAsset(File.ReadAllText(file + ext)) { name = name };
 			return null;
-		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			Object o = Load(path);
-			if (typeof(T) == typeof(Sprite) && o is Texture) return (T)(Object)new Sprite { name = o.name };
-			return o as T;
 		}
 	}
 
 	public class Sprite : Object { }
-	public class Texture : Object { public int width = 64, height = 64; }
+	public class Texture : Object { }
 	public class Texture2D : Texture { }
-	public class AudioClip : Object { public float length; }
+	public class AudioClip : Object { }
 
 	public class TextAsset : Object
 	{
-		public TextAsset() : this("") { }
 		public TextAsset(string text) { this.text = text; }
 		public string text { get; private set; }
-		public byte[] bytes { get; internal set; }
 		public override string ToString() { return text; }
 	}
 
@@ -69,29 +60,18 @@ namespace UnityEngine
 		public Material(Material source) { name = source.name; color = source.color; floats = new Dictionary<string, float>(source.floats); }
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
 		public float GetFloat(string propertyName) { float v; return floats.TryGetValue(propertyName, out v) ? v : 0f; }
-		public bool HasProperty(string propertyName) { return floats.ContainsKey(propertyName); }
 		internal override Object CloneAsset() { return new Material(this); }
 	}
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
-		public float volume = 1f;
-		public bool loop, mute;
-		[NonSerialized] bool playing;
-		public bool isPlaying { get { return playing; } }
 		public void PlayOneShot(AudioClip clip) { Console.Out.WriteLine("Sound: " + (clip == null ? "null" : clip.name)); }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { PlayOneShot(clip); }
-		public void Play() { playing = true; PlayOneShot(clip); }
-		public void Stop() { playing = false; }
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
 		public Material sharedMaterial;
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
 		[NonSerialized] Material instance;
 		internal override bool IsOn { get { return enabled; } }
 
@@ -107,7 +87,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
 
 	public class Collider : Component
@@ -116,7 +95,7 @@ namespace UnityEngine
 		internal override bool IsOn { get { return enabled; } }
 	}
 
-	public class BoxCollider : Collider { public Vector3 size = Vector3.one; public Vector3 center; }
+	public class BoxCollider : Collider { }
 	public class Collider2D : Behaviour { public Vector2 offset; }
 	public sealed class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
 
@@ -152,9 +131,6 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Vector2 point { get; internal set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
 	public class Physics2D
@@ -170,19 +146,15 @@ namespace UnityEngine
 				Vector3 s = b.transform.lossyScale, p = b.transform.position;
 				float hw = Math.Abs(b.size.x * s.x) / 2, hh = Math.Abs(b.size.y * s.y) / 2;
 				float cx = p.x + b.offset.x * s.x, cy = p.y + b.offset.y * s.y;
-				if (Math.Abs(origin.x - cx) <= hw && Math.Abs(origin.y - cy) <= hh) return new RaycastHit2D { collider = b, point = origin };
+				if (Math.Abs(origin.x - cx) <= hw && Math.Abs(origin.y - cy) <= hh) return new RaycastHit2D { collider = b };
 			}
 			return new RaycastHit2D();
 		}
-
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction); }
 	}
 
 	public sealed class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public Color backgroundColor = Color.black;
 
 		public static Camera main
 		{
@@ -209,15 +181,5 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } public RequireComponent(Type a, Type b) { } }
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 }

@@ -35,17 +35,8 @@ namespace UnityEngine
 			return Engine.FindAll(typeof(T)).ConvertAll(o => (T)o).ToArray();
 		}
 
-		public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, position); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			T copy = (T)Engine.Clone(original, null);
-			GameObject go = copy is Component ? ((Component)(object)copy).gameObject : copy as GameObject;
-			if (go != null) go.transform.SetParent(parent, false);
-			return copy;
-		}
 	}
 
 	public class Component : Object
@@ -55,20 +46,13 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go == null ? null : go.transform; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public override string name { get { return go == null ? null : go.name; } set { if (go != null) go.name = value; } }
 		internal virtual bool IsOn { get { return true; } }
 		internal virtual void Tick(float dt) { }
 
 		public T GetComponent<T>() { return go == null ? default(T) : go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go == null ? null : go.GetComponent(type); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, object value = null) { go.BroadcastMessage(methodName, value); }
-		public bool CompareTag(string t) { return go.tag == t; }
 	}
 
 	public class Behaviour : Component
@@ -80,33 +64,21 @@ namespace UnityEngine
 			get { return _enabled; }
 			set { if (_enabled == value) return; _enabled = value; Engine.EnabledChanged(this); }
 		}
-		public bool isActiveAndEnabled { get { return _enabled && go != null && go.activeInHierarchy; } }
 		internal override bool IsOn { get { return _enabled; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
 		public Coroutine StartCoroutine(string methodName, object value = null)
 		{
-			IEnumerator routine = Engine.CallMethod(this, methodName, value, true) as IEnumerator;
+			IEnumerator routine = Engine.CallMethod(this, methodName, value) as IEnumerator;
 			if (routine == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return new Coroutine { done = true }; }
-			return Engine.StartCoroutine(this, routine, methodName);
+			return Engine.StartCoroutine(this, routine);
 		}
 
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.method == methodName); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
-
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.CancelInvokes(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
+		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 	}
 
 	public sealed class GameObject : Object
@@ -117,8 +89,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -127,11 +97,6 @@ namespace UnityEngine
 			components.Add(_transform);
 			Engine.Register(this);
 			Engine.Register(_transform);
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		public Transform transform { get { return _transform; } }
@@ -208,31 +173,6 @@ namespace UnityEngine
 				if (includeInactive || child.go.active) Collect(child.go, list, includeInactive);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = _transform; t != null; t = t.parentT)
-			{
-				T c = t.go.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
-
-		public void SendMessage(string methodName, object value = null)
-		{
-			if (!activeInHierarchy) return;
-			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour && !c.destroyed) Engine.CallMethod(c, methodName, value, false);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null)
-		{
-			SendMessage(methodName, value);
-			foreach (Transform child in _transform.children.ToArray()) child.go.BroadcastMessage(methodName, value);
-		}
-
-		public bool CompareTag(string t) { return tag == t; }
-
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject g in Engine.SceneObjects)
@@ -247,16 +187,12 @@ namespace UnityEngine
 		[NonSerialized] internal List<Transform> children = new List<Transform>();
 		public Vector3 localPosition;
 		public Vector3 localScale = Vector3.one;
-		public Quaternion localRotation = Quaternion.identity;
 
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
 		public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-		public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-		public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value.x, value.y, value.z); } }
-		public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
 
 		public Vector3 lossyScale
 		{
@@ -279,8 +215,6 @@ namespace UnityEngine
 
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
-		public void Translate(Vector3 v) { localPosition += v; }
-
 		public void SetParent(Transform p, bool worldPositionStays = true)
 		{
 			if (p == parentT) return;
@@ -299,16 +233,6 @@ namespace UnityEngine
 			Engine.LiveChanged(go, wasLive);
 		}
 
-		public Transform Find(string n)
-		{
-			foreach (Transform c in children) if (c.go.name == n) return c;
-			return null;
-		}
-
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
-		public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
-		public void SetAsFirstSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Insert(0, this); } }
-		public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
 		internal string Path() { return parentT == null ? go.name : parentT.Path() + "/" + go.name; }
 	}
 }

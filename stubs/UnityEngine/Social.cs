@@ -7,9 +7,6 @@ namespace UnityEngine.SocialPlatforms
 	public interface ILocalUser
 	{
 		void Authenticate(Action<bool> callback);
-		bool authenticated { get; }
-		string userName { get; }
-		string id { get; }
 	}
 
 	public interface ISocialPlatform
@@ -18,7 +15,6 @@ namespace UnityEngine.SocialPlatforms
 		void ReportProgress(string id, double progress, Action<bool> callback);
 		void ReportScore(long score, string board, Action<bool> callback);
 		void ShowAchievementsUI();
-		void ShowLeaderboardUI();
 	}
 }
 
@@ -35,19 +31,14 @@ namespace UnityEngine
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
 		public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
 		public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
-		public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
 
 		sealed class LocalPlatform : ISocialPlatform, ILocalUser
 		{
 			public ILocalUser localUser { get { return this; } }
-			public bool authenticated { get { return false; } }
-			public string userName { get { return ""; } }
-			public string id { get { return "0"; } }
 			public void Authenticate(Action<bool> callback) { Console.Out.WriteLine("Social: no platform, sign-in failed"); if (callback != null) callback(false); }
 			public void ReportProgress(string id, double progress, Action<bool> callback) { Console.Out.WriteLine("Social: progress " + id + " " + progress + " (not signed in)"); if (callback != null) callback(false); }
 			public void ReportScore(long score, string board, Action<bool> callback) { Console.Out.WriteLine("Social: score " + score + " on " + board + " (not signed in)"); if (callback != null) callback(false); }
 			public void ShowAchievementsUI() { Console.Out.WriteLine("Social: achievements UI (not signed in)"); }
-			public void ShowLeaderboardUI() { Console.Out.WriteLine("Social: leaderboard UI (not signed in)"); }
 		}
 	}
 }
