@@ -130,7 +130,7 @@ public class OnlineTests
 
 			match.Until(() => Application.loadedLevelName == "EndOfMatch" && GameObject.Find("Next") != null, 15);
 			match.Until(() => match.PeerOutput.Contains("Play Games: score 25"), 8);
-			Assert.Contains("Attack received: attack1||||3|0|0" + Environment.NewLine, match.PeerOutput);
+			Assert.Contains("Attack received: attack1||||3|0|0" + Environment.NewLine, match.PeerOutput, StringComparison.Ordinal);
 			Assert.Equal("Win", PlayerPrefs.GetString("Match_Result"));
 			Assert.Equal(1, PlayerPrefs.GetInt("OnlineMatchesWon"));
 			Assert.Contains("Play Games: score 100 on leaderboard", match.Output.ToString());
