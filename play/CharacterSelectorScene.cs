@@ -12,9 +12,8 @@ public static class CharacterSelectorScene
 		Make.Add<Camera>("Main Camera").transform.position = new Vector3(0, 0, -10);
 
 		GameObject data = Make.Obj("Characters");
-		CharacterTypeToPrefab types = Prefabs.AddCharacterTypes(data);
-		CharacterLoader loader = data.AddComponent<CharacterLoader>();
-		loader.characterTypeToPrefab = types;
+		CharacterLoader loader = Prefabs.AddCharacterLoader(data);
+		CharacterTypeToPrefab types = loader.characterTypeToPrefab;
 		GemsLoader gemsLoader = data.AddComponent<GemsLoader>();
 		gemsLoader.GemTypeToPrefab = Prefabs.AddGemTypes(data);
 

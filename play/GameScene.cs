@@ -112,9 +112,8 @@ public static class GameScene
 		GameObject data = Make.Obj("MatchData");
 		m.variables = data.AddComponent<Variables>();
 		m.statistics = data.AddComponent<PlayerStatistics>();
-		m.types = Prefabs.AddCharacterTypes(data);
-		m.loader = data.AddComponent<CharacterLoader>();
-		m.loader.characterTypeToPrefab = m.types;
+		m.loader = Prefabs.AddCharacterLoader(data);
+		m.types = m.loader.characterTypeToPrefab;
 		m.gemsLoader = data.AddComponent<GemsLoader>();
 		m.gemsLoader.GemTypeToPrefab = Prefabs.AddGemTypes(data);
 		m.backgrounds = Prefabs.AddBackgrounds(data);

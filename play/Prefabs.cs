@@ -70,14 +70,16 @@ public static class Prefabs
 
 	// ---------- helpers the scenes use ----------
 
-	/// <summary>A CharacterTypeToPrefab on that object listing every character (Void names none).</summary>
-	public static CharacterTypeToPrefab AddCharacterTypes(GameObject go)
+	/// <summary>A CharacterLoader on that object, with a CharacterTypeToPrefab listing every character (Void names none).</summary>
+	public static CharacterLoader AddCharacterLoader(GameObject go)
 	{
 		CharacterTypeToPrefab types = go.AddComponent<CharacterTypeToPrefab>();
 		types.characters = new List<CharacterTypeToPrefab.CharsWithType>();
 		foreach (Fighter f in fighters)
 			types.characters.Add(new CharacterTypeToPrefab.CharsWithType { name = f.name, character = Characters[f.type], type = f.type });
-		return types;
+		CharacterLoader loader = go.AddComponent<CharacterLoader>();
+		loader.characterTypeToPrefab = types;
+		return loader;
 	}
 
 	/// <summary>A GemTypeToPrefab on that object with the prefab of each gem type.</summary>
