@@ -15,13 +15,9 @@ using HitType = AnimationAlerter.HitType;
 /// </summary>
 public static class AnimsScene
 {
-	static GameObject cube, card;
-
 	public static void Build()
 	{
-		GameObject cameraObject = Make.Obj("Main Camera", null, new Vector3(0, 0, -10));
-		cameraObject.AddComponent<Camera>();
-		cameraObject.AddComponent<ShakeEffect>().enabled = false;
+		Make.Camera().AddComponent<ShakeEffect>().enabled = false;
 		Variables variables = Make.Add<Variables>("Variables");
 		variables.totalDamage = 20;
 
@@ -32,17 +28,8 @@ public static class AnimsScene
 		Fighter("Fighter1", CharacterType.Dinnamite, pivot1, variables);
 		Fighter("Fighter2", CharacterType.Vinnie, pivot2, variables);
 
-		if (card == null) {
-			card = Engine.Prefab("Card");
-			card.AddComponent<SpriteRenderer>().sprite = Prefabs.Art("Card");
-		}
-		Make.Add<CharacterCard>("CharacterCard").charac = card;
-
-		if (cube == null) {
-			cube = Engine.Prefab("Cube");
-			cube.AddComponent<BoxCollider>();
-		}
-		Make.Add<GenerateCubeTEST>("Cubes", null).cubePrefab = cube;
+		Make.Add<CharacterCard>("CharacterCard").charac = Prefabs.Card;
+		Make.Add<GenerateCubeTEST>("Cubes").cubePrefab = Prefabs.Cube;
 
 		ExplosionEffect explosion = Make.Add<ExplosionEffect>("Explosion");
 		explosion.transform.localPosition = new Vector3(0, 3, 0);
@@ -71,12 +58,7 @@ public static class AnimsScene
 
 	static GameObject Pivot(string name, float x)
 	{
-		GameObject pivot = Make.Obj(name, null, new Vector3(x, 0, 0));
-		TweenPosition walk = pivot.AddComponent<TweenPosition>();
-		walk.from = pivot.transform.localPosition;
-		walk.to = new Vector3(x * 0.6f, 0, 0);
-		walk.duration = 0.5f;
-		walk.enabled = false;
+		GameObject pivot = GameScene.Pivot(name, null, x);
 		AnimCharacterStopper stopper = pivot.AddComponent<AnimCharacterStopper>();
 		Make.Wire(pivot, text => stopper.ReturnToIdle());
 		return pivot;

@@ -8,7 +8,7 @@ public static class EndOfMatchScene
 {
 	public static void Build()
 	{
-		Make.Obj("Main Camera", null, new Vector3(0, 0, -10)).AddComponent<Camera>();
+		Make.Camera();
 
 		GameObject result = Make.Obj("Result");
 		UILabel resultLabel = Make.Label("ResultText", result);

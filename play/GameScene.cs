@@ -104,9 +104,7 @@ public static class GameScene
 	public static Match BuildMatch()
 	{
 		Match m = new Match();
-		GameObject cameraObject = Make.Obj("Main Camera", null, new Vector3(0, 0, -10));
-		cameraObject.AddComponent<Camera>();
-		m.cameraShake = cameraObject.AddComponent<ShakeEffect>();
+		m.cameraShake = Make.Camera().AddComponent<ShakeEffect>();
 		m.cameraShake.enabled = false;
 
 		GameObject data = Make.Obj("MatchData");
@@ -188,7 +186,8 @@ public static class GameScene
 		return m;
 	}
 
-	static GameObject Pivot(string name, GameObject stage, float x)
+	/// <summary>A fighter's pivot at x (the Anims bench's too).</summary>
+	public static GameObject Pivot(string name, GameObject stage, float x)
 	{
 		GameObject pivot = Make.Obj(name, stage, new Vector3(x, 0, 0));
 		// AnimationAlerter.EnableTweenMoveForWalk steps the fighter toward the middle.

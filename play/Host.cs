@@ -35,9 +35,10 @@ public static class Host
 			Engine.Build(Prefabs.Build);
 			registered = true;
 		}
-		// Started on a later scene: what the Intro keeps across scenes is there first, as after a real start.
+		// Started on a later scene: what the Intro keeps across scenes is there first, as after a real start, and
+		// kept through this first load (in the Intro their own Start keeps them).
 		if (scene != "Intro")
-			Engine.Build(IntroScene.BuildPersistent);
+			Engine.Build(() => Array.ForEach(IntroScene.BuildPersistent(), GameObject.DontDestroyOnLoad));
 		Engine.LoadScene(scene);
 	}
 
@@ -244,8 +245,7 @@ public static class Host
 	/// <summary>From CreateQuickGame until the room is left: waiting for the other player or playing.</summary>
 	static bool RoomOpen()
 	{
-		LoopbackRealTimeClient loopback = PlayGamesPlatform.Instance.RealTime as LoopbackRealTimeClient;
-		return loopback != null ? loopback.IsInRoom : PlayGamesPlatform.Instance.RealTime.IsRoomConnected();
+		return ((LoopbackRealTimeClient)PlayGamesPlatform.Instance.RealTime).IsInRoom;
 	}
 
 	/// <summary>The active object named by the words after the command: the longest run of words that names one (names may hold spaces).</summary>

@@ -9,7 +9,7 @@ public static class IntroScene
 	public static void Build()
 	{
 		BuildPersistent();
-		Make.Obj("Main Camera", null, new Vector3(0, 0, -10)).AddComponent<Camera>();
+		Make.Camera();
 
 		GameObject presentation = Make.Obj("Presentation");
 		PresentationMessageController message = presentation.AddComponent<PresentationMessageController>();
@@ -28,8 +28,11 @@ public static class IntroScene
 		Make.Add<AndroidBackScene>("Back").SceneToLoad = "__QUIT__";
 	}
 
-	/// <summary>What the Intro keeps across scenes: the backend (with its panels), the server data, the quit actions and Play Games.</summary>
-	public static void BuildPersistent()
+	/// <summary>
+	/// What the Intro keeps across scenes: the backend (with its panels), the server data, the quit actions and Play
+	/// Games. Answers the objects their own Start keeps, which the host keeps when it starts on a later scene.
+	/// </summary>
+	public static GameObject[] BuildPersistent()
 	{
 		// The register and reconnect panels go with the DataLoader: its login may answer after the Intro is gone.
 		GameObject data = Make.Obj("DataLoader");
@@ -45,9 +48,6 @@ public static class IntroScene
 			Make.Add<OnQuitActions>("OnQuitActions").gameObject
 		};
 		Make.Add<PlayGamesPersistentData>("PlayGamesPersistentData");
-		// In the Intro their own Start keeps them; started on a later scene, the host keeps them through that scene's load.
-		if (Application.loadedLevelName != "Intro")
-			foreach (GameObject go in kept)
-				Object.DontDestroyOnLoad(go);
+		return kept;
 	}
 }

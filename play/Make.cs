@@ -52,10 +52,15 @@ public static class Make
 
 	public static void Wire(GameObject go, params Action<string>[] onClick)
 	{
-		ClickList list = go.GetComponent<ClickList>();
-		if (list == null)
-			list = go.AddComponent<ClickList>();
-		list.actions.AddRange(onClick);
+		NGUITools.AddMissingComponent<ClickList>(go).actions.AddRange(onClick);
+	}
+
+	/// <summary>The scene's Main Camera at (0, 0, -10).</summary>
+	public static GameObject Camera()
+	{
+		GameObject go = Obj("Main Camera", null, new Vector3(0, 0, -10));
+		go.AddComponent<UnityEngine.Camera>();
+		return go;
 	}
 }
 

@@ -6,11 +6,9 @@ using UnityEngine;
 /// </summary>
 public static class MenuScene
 {
-	static GameObject verticalLine, horizontalLine;
-
 	public static void Build()
 	{
-		Make.Obj("Main Camera", null, new Vector3(0, 0, -10)).AddComponent<Camera>();
+		Make.Camera();
 		Make.Obj("Music").AddComponent<AudioSource>().gameObject.AddComponent<DontDestroyOnLoadMusic>();
 
 		GameModeManager modes = Make.Add<GameModeManager>("GameMode");
@@ -79,22 +77,12 @@ public static class MenuScene
 		messages.AddComponent<MessageButtonClick>().MessageBackground = messageBackground;
 
 		RandomLinesController lines = Make.Add<RandomLinesController>("Lines");
-		lines.verticalSprite = Line(ref verticalLine, "VerticalLine");
-		lines.horizontalSprite = Line(ref horizontalLine, "HorizontalLine");
+		lines.verticalSprite = Prefabs.VerticalLine;
+		lines.horizontalSprite = Prefabs.HorizontalLine;
 
 		Order66 order66 = Make.Add<Order66>("Order66");
 		Make.Wire(order66.gameObject, text => order66.ExecuteOrder66());
 
 		Make.Add<AndroidBackScene>("Back").SceneToLoad = "__QUIT__";
-	}
-
-	static GameObject Line(ref GameObject prefab, string name)
-	{
-		if (prefab == null) {
-			prefab = Engine.Prefab(name);
-			prefab.AddComponent<SpriteRenderer>();
-			prefab.AddComponent<Rigidbody2D>().gravityScale = 0;
-		}
-		return prefab;
 	}
 }

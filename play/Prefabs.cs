@@ -20,6 +20,8 @@ public static class Prefabs
 	public static GameObject SkinItem;
 	public static GameObject RankingItem;
 	public static GameObject MessageLabel;
+	/// <summary>The Menu's decorative lines (RandomLinesController) and the Anims bench's card and cube.</summary>
+	public static GameObject VerticalLine, HorizontalLine, Card, Cube;
 
 	class Fighter
 	{
@@ -66,6 +68,12 @@ public static class Prefabs
 		SkinItem = BuildSkinItem();
 		RankingItem = BuildRankingItem();
 		MessageLabel = BuildMessageLabel();
+		VerticalLine = Line("VerticalLine");
+		HorizontalLine = Line("HorizontalLine");
+		Card = Engine.Prefab("Card");
+		Card.AddComponent<SpriteRenderer>().sprite = Art("Card");
+		Cube = Engine.Prefab("Cube");
+		Cube.AddComponent<BoxCollider>();
 	}
 
 	// ---------- helpers the scenes use ----------
@@ -330,6 +338,14 @@ public static class Prefabs
 		go.AddComponent<UIButton>();
 		go.AddComponent<BoxCollider2D>();
 		go.AddComponent<MessageLabel>();
+		return go;
+	}
+
+	static GameObject Line(string name)
+	{
+		GameObject go = Engine.Prefab(name);
+		go.AddComponent<SpriteRenderer>();
+		go.AddComponent<Rigidbody2D>().gravityScale = 0;
 		return go;
 	}
 

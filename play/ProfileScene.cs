@@ -7,7 +7,7 @@ public static class ProfileScene
 {
 	public static void Build()
 	{
-		Make.Obj("Main Camera", null, new Vector3(0, 0, -10)).AddComponent<Camera>();
+		Make.Camera();
 		ProfileControl profile = Make.Add<ProfileControl>("Profile");
 		profile.gameObject.AddComponent<AudioSource>();
 		profile.sub = new AudioClip { name = "sub" };

@@ -9,7 +9,7 @@ public static class SearchingMatchScene
 {
 	public static void Build()
 	{
-		Make.Add<Camera>("Main Camera").transform.position = new Vector3(0, 0, -10);
+		Make.Camera();
 
 		GameObject data = Make.Obj("Characters");
 		CharacterLoader loader = Prefabs.AddCharacterLoader(data);

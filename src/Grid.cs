@@ -73,14 +73,10 @@ public class Grid : MonoBehaviour {
 	{
 		Tile tile = tiles.Find(x => x.Position == position);
 
-		for(int i = 0; i < 3 && tile != null && tiles.Contains(tile); i++)
+		for(int i = 0; i < 3 && tiles.Contains(tile); i++)
 		{
 			SetTileColor(tile, Color.yellow);
 			yield return new WaitForSeconds(0.1f);
-			if(!tiles.Contains(tile))
-			{
-				break;
-			}
 			SetTileColor(tile, Color.white);
 			yield return new WaitForSeconds(0.1f);
 		}

@@ -81,9 +81,7 @@ public class MovementsGenerator : MonoBehaviour {
 		IList<int> movement = new List<int>();
 		for(int i = 0; i < points && availableIndex.Count > 0; i++)
 		{
-			int index = Random.Range(0, availableIndex.Count);
-			movement.Add(availableIndex[index]);
-			availableIndex.RemoveAt(index);
+			movement.Add(TakeFreePosition());
 		}
 		return movement;
 	}
@@ -95,13 +93,19 @@ public class MovementsGenerator : MonoBehaviour {
 		{
 			if(!tilesShown.Contains(movement[i]) && availableIndex.Count > 0)
 			{
-				int index = Random.Range(0, availableIndex.Count);
-				movement[i] = availableIndex[index];
-				availableIndex.RemoveAt(index);
+				movement[i] = TakeFreePosition();
 				moved = true;
 			}
 		}
 		return moved;
+	}
+
+	int TakeFreePosition()
+	{
+		int index = Random.Range(0, availableIndex.Count);
+		int position = availableIndex[index];
+		availableIndex.RemoveAt(index);
+		return position;
 	}
 
 	void SaveMovements()

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// The character selector's jobs, typed into the host: browse, locked characters, confirm, upgrade, gems, skins.
@@ -7,16 +8,6 @@ using Xunit;
 public class CharacterSelectorTests
 {
 	const string Next = "drag 900 400 500 400 0.1", Previous = "drag 500 400 900 400 0.1";
-
-	static GameObject Find(string name)
-	{
-		return GameObject.Find(name);
-	}
-
-	static string Text(string name)
-	{
-		return Find(name).GetComponent<UILabel>().text;
-	}
 
 	static string Sprite(string name)
 	{

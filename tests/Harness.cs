@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using Puppycode.Util;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +16,7 @@ public static class Play
 {
 	static int runs;
 
-	/// <summary>A new start on scene, with these PlayerPrefs ("key=value"; an int value is stored as an int).</summary>
+	/// <summary>A new start on scene, with these PlayerPrefs ("key=value"; an int value is stored as an int, one with a '.' as a float).</summary>
 	public static string Start(string scene, params string[] prefs)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
@@ -30,8 +34,11 @@ public static class Play
 			foreach (string pref in prefs) {
 				string[] kv = pref.Split(new[] { '=' }, 2);
 				int number;
+				float real;
 				if (int.TryParse(kv[1], out number))
 					PlayerPrefs.SetInt(kv[0], number);
+				else if (kv[1].Contains('.') && float.TryParse(kv[1], NumberStyles.Float, CultureInfo.InvariantCulture, out real))
+					PlayerPrefs.SetFloat(kv[0], real);
 				else
 					PlayerPrefs.SetString(kv[0], kv[1]);
 			}
@@ -47,6 +54,23 @@ public static class Play
 			foreach (string command in commands)
 				Host.Command(command);
 		});
+	}
+
+	public static GameObject Find(string name)
+	{
+		return GameObject.Find(name);
+	}
+
+	public static string Text(string name)
+	{
+		return Find(name).GetComponent<UILabel>().text;
+	}
+
+	/// <summary>The tiles of the player's stored patterns of the turn under way, in turn: these kinds (Primary, Secondary, Special), or all three.</summary>
+	public static List<int> Patterns(params string[] kinds)
+	{
+		return (kinds.Length > 0 ? kinds : new[] { "Primary", "Secondary", "Special" })
+			.SelectMany(kind => PuppyPlayerPrefs.Deserialize<IList<int>>("p1_movement" + kind)).ToList();
 	}
 
 	/// <summary>Runs that and answers what the program printed.</summary>

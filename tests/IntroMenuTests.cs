@@ -3,6 +3,7 @@ using PuppyBackend.Users;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
+using static Play;
 
 /// <summary>The jobs of the Intro and the Menu, typed as a player would (issue 4).</summary>
 public class IntroMenuTests
@@ -12,7 +13,7 @@ public class IntroMenuTests
 	{
 		Play.Start("Intro");
 		Play.Type("click Presentation");
-		Assert.Equal("Tap to continue", GameObject.Find("Presentation").GetComponent<UILabel>().text);
+		Assert.Equal("Tap to continue", Text("Presentation"));
 		Assert.Equal("Intro", Application.loadedLevelName);
 		Play.Type("click Presentation");
 		Assert.Equal("Menu", Application.loadedLevelName);
@@ -94,7 +95,7 @@ public class IntroMenuTests
 		// A button without a scene does nothing; Play slides the buttons out and loads its scene after 0.2 s.
 		Play.Type("wait 0.6", "click Leaderboard", "wait 0.3");
 		Assert.Equal("Menu", Application.loadedLevelName);
-		GameObject play = GameObject.Find("Play");
+		GameObject play = Find("Play");
 		Assert.Equal(0f, play.transform.position.x);
 		Play.Type("click Play", "wait 0.1");
 		Assert.Equal("Menu", Application.loadedLevelName);
@@ -107,7 +108,7 @@ public class IntroMenuTests
 	public void StoreTabsSlideAndUnpaidOrCompletedPurchase()
 	{
 		Play.Start("Menu");
-		GameObject store = GameObject.Find("RemoveAds");
+		GameObject store = Find("RemoveAds");
 		TabMenuController tabs = store.GetComponent<TabMenuController>();
 		Vector3 parked = store.GetComponent<TweenPosition>().from;
 		Play.Type("click VirtualMoneyTab");
@@ -146,7 +147,7 @@ public class IntroMenuTests
 		Play.Start("Menu");
 		File.AppendAllText(PlayerPrefs.FilePath + ".backend", "user\tb0b\t1200\tbob\n");
 		Play.Restart("Menu");
-		Transform grid = GameObject.Find("RankingGrid").transform;
+		Transform grid = Find("RankingGrid").transform;
 		Assert.Equal(2, grid.childCount);
 		UILabel[] top = grid.GetChild(0).GetComponentsInChildren<UILabel>();
 		Assert.Equal("0 - bob", top[0].text);
@@ -169,22 +170,22 @@ public class IntroMenuTests
 	public void MessagesOpenOnceOrder66RunsAndLinesCrossTheMenu()
 	{
 		Play.Start("Menu");
-		GameObject background = GameObject.Find("MessageBackground");
+		GameObject background = Find("MessageBackground");
 		Play.Type("click Messages");
 		Assert.True(background.GetComponent<TweenPosition>().enabled);
 		Assert.True(background.GetComponent<TweenHeight>().enabled);
-		Assert.True(GameObject.Find("MessageText").GetComponent<TweenAlpha>().enabled);
-		Assert.True(GameObject.Find("Messages").GetComponent<TweenPosition>().enabled);
+		Assert.True(Find("MessageText").GetComponent<TweenAlpha>().enabled);
+		Assert.True(Find("Messages").GetComponent<TweenPosition>().enabled);
 		Play.Type("wait 1.2");
 		Assert.False(background.GetComponent<TweenPosition>().enabled);
 		Play.Type("click Messages");
 		Assert.False(background.GetComponent<TweenPosition>().enabled);
-		Assert.False(GameObject.Find("Messages").GetComponent<TweenPosition>().enabled);
+		Assert.False(Find("Messages").GetComponent<TweenPosition>().enabled);
 
 		Assert.Contains("PuppyBackend: script Order66", Play.Type("click Order66"));
 
 		Play.Type("wait 0.5");
-		Transform lines = GameObject.Find("Lines").transform;
+		Transform lines = Find("Lines").transform;
 		GameObject line = lines.GetChild(lines.childCount - 1).gameObject;
 		Vector3 start = line.transform.position;
 		// The newest line came in the last 0.5 s: still there 2.4 s on, gone 3.6 s on.

@@ -1,8 +1,8 @@
-using System.Collections.Generic;
 using System.Linq;
 using Puppycode.Util;
 using UnityEngine;
 using Xunit;
+using static Play;
 using CharacterType = CharacterTypeToPrefab.CharacterType;
 
 /// <summary>
@@ -11,38 +11,15 @@ using CharacterType = CharacterTypeToPrefab.CharacterType;
 /// </summary>
 public class MatchTests
 {
-	static GameObject Find(string name)
-	{
-		return GameObject.Find(name);
-	}
-
-	static string Text(string name)
-	{
-		return Find(name).GetComponent<UILabel>().text;
-	}
-
 	static PlayerFighter Fighter(string pivot)
 	{
 		return Find(pivot).GetComponentInChildren<PlayerFighter>();
 	}
 
-	static List<int> Pattern(string kind)
-	{
-		return PuppyPlayerPrefs.Deserialize<IList<int>>("p1_movement" + kind).ToList();
-	}
-
 	/// <summary>Taps the tiles of these stored patterns, in turn.</summary>
 	static string Tap(params string[] kinds)
 	{
-		return Play.Type(kinds.SelectMany(Pattern).Select(t => "tap Tile" + t).ToArray());
-	}
-
-	/// <summary>Starts a match on a prefs file that holds a float (the harness stores ints and strings only).</summary>
-	static void StartWithLife(float survivalLife, string scene, params string[] prefs)
-	{
-		Play.Start("EndOfMatch");
-		PlayerPrefs.SetFloat("Survival_Life", survivalLife);
-		Play.Restart(scene, prefs);
+		return Play.Type(Patterns(kinds).Select(t => "tap Tile" + t).ToArray());
 	}
 
 	[Fact]
@@ -102,9 +79,9 @@ public class MatchTests
 		Assert.Equal("30", Text("Timer"));
 
 		Tap("Primary", "Secondary");
-		Assert.Equal("Icono_Primary", Find("Tile" + Pattern("Primary")[0]).GetComponent<Animator>().CurrentState);
+		Assert.Equal("Icono_Primary", Find("Tile" + Patterns("Primary")[0]).GetComponent<Animator>().CurrentState);
 		Assert.Equal(" +1 Attack\n +1 Combo", Text("Feedback"));
-		int miss = Enumerable.Range(0, 16).Except(Pattern("Primary").Concat(Pattern("Secondary")).Concat(Pattern("Special"))).First();
+		int miss = Enumerable.Range(0, 16).Except(Patterns()).First();
 		Play.Type("tap Tile" + miss);
 		Assert.Equal("Icono_Error", Find("Tile" + miss).GetComponent<Animator>().CurrentState);
 		Tap("Special");
@@ -159,7 +136,7 @@ public class MatchTests
 	[Fact]
 	public void SavedGemsAddTouchesAndDamageBlockTheFirstAttackAndSaveFromTheDeathBlow()
 	{
-		StartWithLife(1, "Game", "Mode=Survival", "PlayerCharacterType=Dinnamite", "EnemyCharacterType=Kassandra",
+		Play.Start("Game", "Survival_Life=1.0", "Mode=Survival", "PlayerCharacterType=Dinnamite", "EnemyCharacterType=Kassandra",
 			"nextEnemyStats=9,10,60,1,1,0,True,0", "DinnamiteGems=Attack;2|MoreTouches;2|BlockFirstAttack;3|DeathBlowSavior;1|");
 		Play.Type("wait 3");
 		Assert.Equal("12/12", Text("Touches"));
@@ -177,7 +154,7 @@ public class MatchTests
 	[Fact]
 	public void SurvivalWinHealsAndCarriesTheLifeAndALossClearsItAndReportsThePoints()
 	{
-		StartWithLife(10, "Game", "Mode=Survival", "SurvivalPoints=2", "PlayerCharacterType=Dinnamite", "EnemyCharacterType=Kassandra",
+		Play.Start("Game", "Survival_Life=10.0", "Mode=Survival", "SurvivalPoints=2", "PlayerCharacterType=Dinnamite", "EnemyCharacterType=Kassandra",
 			"nextEnemyStats=9,10,20,1,1,0,True,0");
 		Play.Type("wait 3");
 		Assert.Equal(0.5f, Find("PlayerLife").GetComponent<UISlider>().value);

@@ -8,9 +8,9 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using GooglePlayGames;
-using Puppycode.Util;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// Online matches: the game in this process against a second game (Play.dll beside the tests, its own prefs)
@@ -92,16 +92,6 @@ public class OnlineTests
 		}
 	}
 
-	static string Text(string name)
-	{
-		return GameObject.Find(name).GetComponent<UILabel>().text;
-	}
-
-	static List<int> Pattern(string kind)
-	{
-		return PuppyPlayerPrefs.Deserialize<IList<int>>("p1_movement" + kind).ToList();
-	}
-
 	[Fact]
 	public void TwoGamesExchangeFightersDrawTurnsAndPlayToAKnockout()
 	{
@@ -124,11 +114,11 @@ public class OnlineTests
 			Variables v = UnityEngine.Object.FindObjectOfType<Variables>();
 			match.Until(() => v.playing && v.showingBattleGrid && UnityEngine.Object.FindObjectOfType<GameControl>().touchCounter == 10, 15);
 			// The primary pattern, the free tiles, three of the five special ones: attack1 only, 3 + 80 / 2 damage.
-			List<int> primary = Pattern("Primary"), used = primary.Concat(Pattern("Secondary")).Concat(Pattern("Special")).ToList();
-			IEnumerable<int> taps = primary.Concat(Enumerable.Range(0, 16).Except(used)).Concat(Pattern("Special").Take(3));
+			List<int> primary = Patterns("Primary");
+			IEnumerable<int> taps = primary.Concat(Enumerable.Range(0, 16).Except(Patterns())).Concat(Patterns("Special").Take(3));
 			match.Output.Append(Play.Type(taps.Select(t => "tap Tile" + t).ToArray()));
 
-			match.Until(() => Application.loadedLevelName == "EndOfMatch" && GameObject.Find("Next") != null, 15);
+			match.Until(() => Application.loadedLevelName == "EndOfMatch" && Find("Next") != null, 15);
 			match.Until(() => match.PeerOutput.Contains("Play Games: score 25"), 8);
 			Assert.Contains("Attack received: attack1||||3|0|0" + Environment.NewLine, match.PeerOutput, StringComparison.Ordinal);
 			Assert.Equal("Win", PlayerPrefs.GetString("Match_Result"));

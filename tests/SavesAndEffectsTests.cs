@@ -4,9 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using Puppycode.Util;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>Issue 8: cloud saves, achievements, the Profile screen, the Anims bench and its effects, quit and pause.</summary>
 public class SavesAndEffectsTests
@@ -14,13 +14,6 @@ public class SavesAndEffectsTests
 	static readonly string[] Match = { "Mode=Offline", "EnemyCharacterType=Vinnie", "TurnOrder=First" };
 
 	static string SaveFile { get { return PlayerPrefs.FilePath + ".save"; } }
-
-	/// <summary>The player's three patterns of the turn under way, as the match keeps them.</summary>
-	static List<int> Patterns()
-	{
-		return new[] { "p1_movementPrimary", "p1_movementSecondary", "p1_movementSpecial" }
-			.SelectMany(key => PuppyPlayerPrefs.Deserialize<IList<int>>(key)).ToList();
-	}
 
 	static string TapTiles(IEnumerable<int> tiles)
 	{
@@ -128,7 +121,7 @@ public class SavesAndEffectsTests
 	public void BenchFightersHitKillAndRunTheirAnimationEvents()
 	{
 		Play.Start("Anims");
-		Animator fighter1 = GameObject.Find("Fighter1").GetComponent<Animator>(), fighter2 = GameObject.Find("Fighter2").GetComponent<Animator>();
+		Animator fighter1 = Find("Fighter1").GetComponent<Animator>(), fighter2 = Find("Fighter2").GetComponent<Animator>();
 		Transform camera = Camera.main.transform;
 		Play.Type("wait 3.1");
 		Assert.InRange(fighter1.speed, 0.9f, 1.1f);
@@ -137,8 +130,8 @@ public class SavesAndEffectsTests
 		string output = Play.Type("click Fighter1 attack1", "wait 0.4");
 		Assert.Equal("hit1", fighter2.CurrentState);
 		Assert.NotEqual(new Vector3(0, 0, -10), camera.position);
-		Assert.Equal(-2, GameObject.Find("Pivot1").transform.localPosition.z);
-		Assert.True(GameObject.Find("attack1_hit1").activeSelf);
+		Assert.Equal(-2, Find("Pivot1").transform.localPosition.z);
+		Assert.True(Find("attack1_hit1").activeSelf);
 		Assert.Contains("Wwise event: Play_Hit", output);
 
 		Play.Type("wait 1", "click Fighter1 attack_combo3", "wait 0.4");
@@ -149,14 +142,14 @@ public class SavesAndEffectsTests
 		Assert.Contains("Playing dead animation", output);
 		Assert.Equal("dead1", fighter2.CurrentState);
 		Assert.Equal(0, fighter2.speed);
-		Assert.Equal(0, GameObject.Find("Fighter2Life").GetComponent<UISlider>().value);
+		Assert.Equal(0, Find("Fighter2Life").GetComponent<UISlider>().value);
 		Assert.Equal("idle", fighter1.CurrentState);
 
 		output = Play.Type("click Fighter1 win", "wait 1.2", "click Fighter1 walk", "wait 1");
 		Assert.Contains("Sound: win", output);
-		Assert.True(GameObject.Find("Effect").activeSelf);
+		Assert.True(Find("Effect").activeSelf);
 		Assert.Equal(0, fighter1.speed);
-		Assert.Equal(-1.8f, GameObject.Find("Pivot1").transform.localPosition.x, 3);
+		Assert.Equal(-1.8f, Find("Pivot1").transform.localPosition.x, 3);
 		Play.Type("click Pivot1", "wait 0.1");
 		Assert.Equal("idle", fighter1.CurrentState);
 	}
@@ -165,26 +158,26 @@ public class SavesAndEffectsTests
 	public void BenchEffectsScatterCountDownAndShow()
 	{
 		Play.Start("Anims");
-		Assert.Equal(1000, GameObject.Find("Cubes").transform.childCount);
-		Assert.NotNull(GameObject.Find("Card(Clone)"));
+		Assert.Equal(1000, Find("Cubes").transform.childCount);
+		Assert.NotNull(Find("Card(Clone)"));
 
 		Play.Type("click HealthBar 7.5", "click Explosion", "wait 0.5");
-		Assert.Equal(0.5f, GameObject.Find("HealthBar").GetComponent<Renderer>().material.GetFloat("_AmountOfLife"));
-		Assert.Equal(0, GameObject.Find("Explosion").transform.childCount);
+		Assert.Equal(0.5f, Find("HealthBar").GetComponent<Renderer>().material.GetFloat("_AmountOfLife"));
+		Assert.Equal(0, Find("Explosion").transform.childCount);
 		Assert.Equal(8, Engine.SceneObjects.Count(o => o.name == "Piece" && o.transform.parent == null));
 		Play.Type("wait 2");
-		Assert.Null(GameObject.Find("Piece"));
+		Assert.Null(Find("Piece"));
 
 		string output = Play.Type("click Remember 2", "wait 1.1");
-		Assert.Equal("1", GameObject.Find("RememberSeconds").GetComponent<UILabel>().text);
+		Assert.Equal("1", Text("RememberSeconds"));
 		output += Play.Type("wait 2.5");
 		Assert.Equal(new[] { "Wwise event: Play_Menu_Countdown10to2", "Wwise event: Play_Menu_Countdown1", "Wwise event: Play_Menu_Countdown10to2" },
 			output.Split('\n').Where(l => l.Contains("Countdown")));
 
 		Play.Start("Game", Match.Concat(new[] { "PlayerCharacterType=Dinnamite" }).ToArray());
-		Assert.Equal(0.53f, GameObject.Find("TouchesGlow").transform.localScale.x, 3);
+		Assert.Equal(0.53f, Find("TouchesGlow").transform.localScale.x, 3);
 		Play.Start("SearchingMatch", "Mode=Offline", "PlayerCharacterType=Dinnamite");
-		UILabel searching = GameObject.Find("Searching").GetComponent<UILabel>();
+		UILabel searching = Find("Searching").GetComponent<UILabel>();
 		List<string> shown = new List<string>();
 		for (int i = 0; i < 5; i++) {
 			shown.Add(searching.text);

@@ -1,12 +1,13 @@
 // Stand-in for Google Play Games (sign-in and game services): real-time multiplayer between two game processes
-// on this machine over TCP. The room's address is env PLAY_GAMES_ROOM ("host:port" or "host"; default
-// 127.0.0.1:47650); nothing else is ever contacted. CreateQuickGame connects to that address; if nobody listens
-// there it listens and waits for the other player. The one who listened is participant "p1", the one who
+// on this machine over TCP. The room's address is env PLAY_GAMES_ROOM (an IP address, with or without a port;
+// default 127.0.0.1:47650); nothing else is ever contacted. CreateQuickGame connects to that address; if nobody
+// listens there it listens and waits for the other player. The one who listened is participant "p1", the one who
 // connected "p2" (both see [p1, p2]). Frames: 4-byte big-endian length, a kind byte, the payload. Every callback
 // is queued from the socket threads and runs on the frame loop. A peer that calls LeaveRoom is reported with
 // OnParticipantLeft; a connection lost without that, with OnPeersDisconnected. Pausing the app drops its room
 // (the service disconnects a player whose app goes to the background): the other side sees the connection lost.
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -43,36 +44,28 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 
 		Room room;
 
-		// The room's address: env PLAY_GAMES_ROOM, "host:port" or "host" (port 47650), default 127.0.0.1:47650.
+		// The pause drops the room (after the game's own OnApplicationPause).
+		public LoopbackRealTimeClient()
+		{
+			Engine.Broadcasted += (method, args) =>
+			{
+				if (method == "OnApplicationPause" && args.Length == 1 && true.Equals(args[0]))
+					Drop();
+			};
+		}
+
+		// The room's address: env PLAY_GAMES_ROOM, an IP address with or without a port (47650), default 127.0.0.1:47650.
 		public static IPEndPoint RoomAddress
 		{
 			get
 			{
 				string text = Environment.GetEnvironmentVariable("PLAY_GAMES_ROOM");
-				if (string.IsNullOrEmpty(text))
-					text = "127.0.0.1";
-				string host = text.Trim();
-				int port = DefaultPort;
-				int colon = host.LastIndexOf(':');
-				if (host.StartsWith("["))
-				{
-					int close = host.IndexOf(']');
-					if (close > 0 && close + 1 < host.Length && host[close + 1] == ':')
-						port = int.Parse(host.Substring(close + 2));
-					host = host.Substring(1, close > 0 ? close - 1 : host.Length - 1);
-				}
-				else if (colon > 0 && host.IndexOf(':') == colon)
-				{
-					port = int.Parse(host.Substring(colon + 1));
-					host = host.Substring(0, colon);
-				}
-				IPAddress address;
-				if (!IPAddress.TryParse(host, out address))
-				{
-					IPAddress[] found = Dns.GetHostAddresses(host);
-					address = Array.Find(found, a => a.AddressFamily == AddressFamily.InterNetwork) ?? found[0];
-				}
-				return new IPEndPoint(address, port);
+				IPEndPoint address;
+				if (!IPEndPoint.TryParse(string.IsNullOrWhiteSpace(text) ? "127.0.0.1" : text.Trim(), out address))
+					throw new FormatException("PLAY_GAMES_ROOM is not an IP address (with or without a port): " + text);
+				if (address.Port == 0)
+					address.Port = DefaultPort;
+				return address;
 			}
 		}
 
@@ -90,7 +83,6 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 			r.listener = listener;
 			r.selfName = PlayerPrefs.GetString("username", "Player");
 			room = r;
-			PlayGamesRunner.Ensure();
 			IPEndPoint address = RoomAddress;
 			Debug.Log("Play Games: looking for an opponent at " + address);
 			PostToRoom(r, () => r.listener.OnRoomSetupProgress(20f));
@@ -148,8 +140,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 			room = null;
 			Close(r, true);
 			Debug.Log("Play Games: left the room");
-			PlayGamesRunner.Ensure();
-			PlayGamesRunner.Post(() => r.listener.OnLeftRoom());
+			Engine.Post(() => r.listener.OnLeftRoom());
 		}
 
 		// The app paused: the room is gone without a word to the peer, and no callback comes to this side.
@@ -188,7 +179,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 		// Callbacks of a room that has been left are dropped.
 		static void PostToRoom(Room r, Action action)
 		{
-			PlayGamesRunner.Post(() =>
+			Engine.Post(() =>
 			{
 				if (!r.left)
 					action();
@@ -387,13 +378,9 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 		static void WriteFrame(Room r, byte kind, byte[] payload)
 		{
 			byte[] frame = new byte[5 + payload.Length];
-			int length = payload.Length + 1;
-			frame[0] = (byte)(length >> 24);
-			frame[1] = (byte)(length >> 16);
-			frame[2] = (byte)(length >> 8);
-			frame[3] = (byte)length;
+			BinaryPrimitives.WriteInt32BigEndian(frame, payload.Length + 1);
 			frame[4] = kind;
-			Buffer.BlockCopy(payload, 0, frame, 5, payload.Length);
+			payload.CopyTo(frame, 5);
 			lock (r.writeGate)
 			{
 				r.client.GetStream().Write(frame, 0, frame.Length);
@@ -403,32 +390,17 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 		// One frame's payload, or null at the end of the stream.
 		static byte[] ReadFrame(Stream stream, out byte kind)
 		{
-			kind = 0;
-			byte[] header = ReadExactly(stream, 5);
-			if (header == null)
-				return null;
-			int length = (header[0] << 24) | (header[1] << 16) | (header[2] << 8) | header[3];
-			if (length < 1 || length > MaxFrame)
-				throw new IOException("bad frame length " + length);
+			byte[] header = new byte[5];
+			int read = stream.ReadAtLeast(header, header.Length, false);
 			kind = header[4];
-			byte[] payload = ReadExactly(stream, length - 1);
-			if (payload == null)
-				throw new IOException("connection closed inside a frame");
+			if (read == 0)
+				return null;
+			int length = BinaryPrimitives.ReadInt32BigEndian(header);
+			if (read < header.Length || length < 1 || length > MaxFrame)
+				throw new IOException("bad frame header");
+			byte[] payload = new byte[length - 1];
+			stream.ReadExactly(payload);
 			return payload;
-		}
-
-		static byte[] ReadExactly(Stream stream, int count)
-		{
-			byte[] buffer = new byte[count];
-			int read = 0;
-			while (read < count)
-			{
-				int n = stream.Read(buffer, read, count - read);
-				if (n <= 0)
-					return read == 0 ? null : throw new IOException("connection closed");
-				read += n;
-			}
-			return buffer;
 		}
 	}
 }

@@ -92,7 +92,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 		{
 			Metadata metadata = new Metadata { Filename = filename, TotalTimePlayed = playedTime };
 			SavedGameRequestStatus status = string.IsNullOrEmpty(filename) ? SavedGameRequestStatus.BadInputError : SavedGameRequestStatus.Success;
-			Post(() => callback(status, status == SavedGameRequestStatus.Success ? metadata : null));
+			UnityEngine.Engine.Post(() => callback(status, status == SavedGameRequestStatus.Success ? metadata : null));
 		}
 
 		public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
@@ -114,7 +114,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 					status = SavedGameRequestStatus.InternalError;
 				}
 			}
-			Post(() => completedCallback(status, data));
+			UnityEngine.Engine.Post(() => completedCallback(status, data));
 		}
 
 		public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
@@ -137,13 +137,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 				}
 			}
 			Metadata written = new Metadata { Filename = metadata != null ? metadata.Filename : null, TotalTimePlayed = playedTime };
-			Post(() => callback(status, written));
-		}
-
-		static void Post(Action action)
-		{
-			PlayGamesRunner.Ensure();
-			PlayGamesRunner.Post(action);
+			UnityEngine.Engine.Post(() => callback(status, written));
 		}
 	}
 }

@@ -1,8 +1,6 @@
 // Stand-in for the NGUI UI library: localized text from Resources/Localization.txt (`KEY,Text` a line);
 // a missing key answers the key itself.
-using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
 public static class Localization
@@ -27,22 +25,13 @@ public static class Localization
 	static Dictionary<string, string> Load()
 	{
 		Dictionary<string, string> dict = new Dictionary<string, string>();
-		string content = null;
 		TextAsset asset = Resources.Load("Localization") as TextAsset;
-		if (asset != null)
-			content = asset.text;
-		else
-		{
-			string path = Path.Combine(AppContext.BaseDirectory, "Resources", "Localization.txt");
-			if (File.Exists(path))
-				content = File.ReadAllText(path);
-		}
-		if (content == null)
+		if (asset == null)
 		{
 			Debug.LogWarning("Localization.txt not found: keys are shown as they are");
 			return dict;
 		}
-		foreach (string raw in content.Split('\n'))
+		foreach (string raw in asset.text.Split('\n'))
 		{
 			string line = raw.TrimEnd('\r');
 			int comma = line.IndexOf(',');

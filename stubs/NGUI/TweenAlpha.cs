@@ -9,7 +9,7 @@ public class TweenAlpha : UITweener
 
 	protected override void OnUpdate(float factor)
 	{
-		value = Lerp(from, to, factor);
+		value = Mathf.Lerp(from, to, factor);
 		UIWidget widget = GetComponent<UIWidget>();
 		if (widget != null)
 			widget.color = new Color(widget.color.r, widget.color.g, widget.color.b, value);

@@ -9,7 +9,7 @@ public class TweenHeight : UITweener
 
 	protected override void OnUpdate(float factor)
 	{
-		value = Mathf.RoundToInt(Lerp(from, to, factor));
+		value = Mathf.RoundToInt(Mathf.Lerp(from, to, factor));
 		UIWidget widget = GetComponent<UIWidget>();
 		if (widget != null)
 			widget.height = value;

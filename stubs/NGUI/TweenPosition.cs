@@ -8,6 +8,6 @@ public class TweenPosition : UITweener
 
 	protected override void OnUpdate(float factor)
 	{
-		transform.localPosition = Lerp(from, to, factor);
+		transform.localPosition = Vector3.Lerp(from, to, factor);
 	}
 }

@@ -10,7 +10,7 @@ public class TweenTransform : UITweener
 	{
 		if (from == null || to == null)
 			return;
-		transform.position = Lerp(from.position, to.position, factor);
-		transform.localScale = Lerp(from.localScale, to.localScale, factor);
+		transform.position = Vector3.Lerp(from.position, to.position, factor);
+		transform.localScale = Vector3.Lerp(from.localScale, to.localScale, factor);
 	}
 }

@@ -5,13 +5,12 @@ using UnityEngine;
 
 public class TypewriterEffect : MonoBehaviour
 {
-	public int charsPerSecond = 20;
+	const int charsPerSecond = 20;
 	public Action onFinished;
 
 	[NonSerialized] UILabel mLabel;
 	[NonSerialized] string mFullText;
 	[NonSerialized] float mShown;
-	[NonSerialized] bool mActive;
 	[NonSerialized] bool mFinished;
 
 	void OnEnable()
@@ -31,9 +30,8 @@ public class TypewriterEffect : MonoBehaviour
 				return;
 			mFullText = mLabel.text;
 			mShown = 0f;
-			mActive = true;
 		}
-		mShown += Time.deltaTime * Mathf.Max(1, charsPerSecond);
+		mShown += Time.deltaTime * charsPerSecond;
 		int count = Mathf.Min((int)mShown, mFullText.Length);
 		mLabel.text = mFullText.Substring(0, count);
 		if (count >= mFullText.Length)
@@ -44,14 +42,14 @@ public class TypewriterEffect : MonoBehaviour
 	{
 		if (mFinished)
 			return;
-		if (mActive && mLabel != null)
+		if (mLabel != null)
 			mLabel.text = mFullText;
 		Complete();
 	}
 
 	void Complete()
 	{
-		mActive = false;
+		mLabel = null;
 		mFinished = true;
 		enabled = false;
 		if (onFinished != null)

@@ -1,4 +1,4 @@
-// Stand-in for the NGUI UI library: a grid keeps its children and lays them out in rows and columns.
+// Stand-in for the NGUI UI library: a grid keeps its children and lays them out in a row or a column.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,10 +7,8 @@ public class UIGrid : MonoBehaviour
 	public enum Arrangement { Horizontal, Vertical }
 
 	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine = 0;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool hideInactive = true;
 
 	public void AddChild(Transform trans)
 	{
@@ -20,29 +18,27 @@ public class UIGrid : MonoBehaviour
 		Reposition();
 	}
 
-	// The children in order, leaving out inactive ones when hideInactive is set (as NGUI does).
+	// The children in order, leaving out inactive ones (as NGUI's hideInactive does).
 	public List<Transform> GetChildList()
 	{
 		List<Transform> list = new List<Transform>();
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			Transform child = transform.GetChild(i);
-			if (!hideInactive || child.gameObject.activeSelf)
+			if (child.gameObject.activeSelf)
 				list.Add(child);
 		}
 		return list;
 	}
 
-	// Horizontal: left to right, maxPerLine to a row, rows going down; Vertical: top to bottom, maxPerLine to a column.
+	// Horizontal: one row, left to right; Vertical: one column, top to bottom.
 	public void Reposition()
 	{
 		List<Transform> children = GetChildList();
+		bool horizontal = arrangement == Arrangement.Horizontal;
 		for (int i = 0; i < children.Count; i++)
 		{
-			int along = maxPerLine > 0 ? i % maxPerLine : i;
-			int across = maxPerLine > 0 ? i / maxPerLine : 0;
-			int column = arrangement == Arrangement.Horizontal ? along : across;
-			int row = arrangement == Arrangement.Horizontal ? across : along;
+			int column = horizontal ? i : 0, row = horizontal ? 0 : i;
 			float z = children[i].localPosition.z;
 			children[i].localPosition = new Vector3(cellWidth * column, -cellHeight * row, z);
 		}

@@ -1,4 +1,6 @@
 // Stand-in for the NGUI UI library: a sprite widget holds its sprite name, fill and panel.
+using UnityEngine;
+
 public class UISprite : UIWidget
 {
 	public string spriteName = string.Empty;
@@ -8,6 +10,6 @@ public class UISprite : UIWidget
 	public float fillAmount
 	{
 		get { return mFillAmount; }
-		set { mFillAmount = value < 0f ? 0f : (value > 1f ? 1f : value); }
+		set { mFillAmount = Mathf.Clamp01(value); }
 	}
 }

@@ -65,14 +65,4 @@ public abstract class UITweener : MonoBehaviour
 		if (finished)
 			enabled = false;
 	}
-
-	protected static float Lerp(float from, float to, float factor)
-	{
-		return from + (to - from) * factor;
-	}
-
-	protected static Vector3 Lerp(Vector3 from, Vector3 to, float factor)
-	{
-		return new Vector3(Lerp(from.x, to.x, factor), Lerp(from.y, to.y, factor), Lerp(from.z, to.z, factor));
-	}
 }

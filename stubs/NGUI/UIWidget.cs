@@ -1,4 +1,4 @@
-// Stand-in for the NGUI UI library: widgets hold their values (size, colour, depth, anchor); nothing is drawn.
+// Stand-in for the NGUI UI library: widgets hold their values (size, colour, depth); nothing is drawn or anchored.
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -7,10 +7,6 @@ public class UIWidget : MonoBehaviour
 	public int width = 100;
 	public int height = 100;
 	public Color color = Color.white;
-	public GameObject anchorTarget;
 
-	public void SetAnchor(GameObject go, int left, int bottom, int right, int top)
-	{
-		anchorTarget = go;
-	}
+	public void SetAnchor(GameObject go, int left, int bottom, int right, int top) { }
 }

@@ -30,7 +30,8 @@ namespace Puppycode.Puppy2D
 				if (animator == null)
 					yield break;
 				animator.Play(states[i]);
-				float length = ClipLength(animator, states[i]);
+				AnimationClip clip = animator.Clip(states[i]);
+				float length = clip == null ? 0f : clip.length;
 				float played = 0f;
 				while (played < length)
 				{
@@ -44,19 +45,6 @@ namespace Puppycode.Puppy2D
 			}
 			if (onComplete != null)
 				onComplete();
-		}
-
-		static float ClipLength(Animator animator, string state)
-		{
-			RuntimeAnimatorController controller = animator.runtimeAnimatorController;
-			if (controller == null || controller.clips == null)
-				return 0f;
-			foreach (AnimationClip clip in controller.clips)
-			{
-				if (clip != null && clip.name == state)
-					return clip.length;
-			}
-			return 0f;
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace Soomla.Store
 		{
 			Debug.Log("Soomla: purchase of " + itemId + " completed (test)");
 			PurchasableVirtualItem item = new PurchasableVirtualItem(itemId, string.Empty, itemId);
-			StoreEvents.Raise(StoreEvents.OnMarketPurchase, h => h(item, string.Empty, new Dictionary<string, string>()));
+			Engine.Raise(StoreEvents.OnMarketPurchase, h => h(item, string.Empty, new Dictionary<string, string>()));
 		}
 	}
 
@@ -29,25 +29,6 @@ namespace Soomla.Store
 	{
 		public static System.Action<PurchasableVirtualItem, string, Dictionary<string, string>> OnMarketPurchase;
 		public static System.Action<string> OnUnexpectedErrorInStore;
-
-		// Calls each handler by itself: one that fails (e.g. on a screen already destroyed) is logged and the others still run.
-		internal static void Raise<T>(T handlers, System.Action<T> call) where T : class
-		{
-			System.Delegate all = handlers as System.Delegate;
-			if (all == null)
-				return;
-			foreach (System.Delegate handler in all.GetInvocationList())
-			{
-				try
-				{
-					call(handler as T);
-				}
-				catch (System.Exception e)
-				{
-					Debug.LogException(e);
-				}
-			}
-		}
 	}
 
 	public class StoreInventory
@@ -55,7 +36,7 @@ namespace Soomla.Store
 		public static void BuyItem(string itemId)
 		{
 			Debug.Log("Soomla: buy " + itemId);
-			StoreEvents.Raise(StoreEvents.OnUnexpectedErrorInStore, h => h("billing is not available, " + itemId + " was not bought"));
+			Engine.Raise(StoreEvents.OnUnexpectedErrorInStore, h => h("billing is not available, " + itemId + " was not bought"));
 		}
 	}
 

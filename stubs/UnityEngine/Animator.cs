@@ -20,9 +20,7 @@ namespace UnityEngine
 
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
-			AnimationClip found = null;
-			if (runtimeAnimatorController != null)
-				found = runtimeAnimatorController.clips.Find(c => c != null && c.name == stateName);
+			AnimationClip found = Clip(stateName);
 			pending.Clear();
 			if (found == null)
 			{
@@ -36,6 +34,11 @@ namespace UnityEngine
 			clipTime = float.IsNaN(normalizedTime) || normalizedTime <= 0f ? 0f : normalizedTime * found.length;
 			foreach (AnimationEvent e in found.events) if (e.time >= clipTime) pending.Add(e);
 			pending.Sort((a, b) => a.time.CompareTo(b.time));
+		}
+
+		internal AnimationClip Clip(string stateName)
+		{
+			return runtimeAnimatorController == null ? null : runtimeAnimatorController.clips.Find(c => c != null && c.name == stateName);
 		}
 
 		internal override void Tick(float dt)

@@ -20,6 +20,7 @@ namespace UnityEngine
 		static int building;
 		static string pendingLoad;
 		static AsyncOperation pendingAsync;
+		static readonly Queue<Action> posted = new Queue<Action>();
 
 		class InvokeEntry { public MonoBehaviour owner; public string method; public double due; }
 
@@ -69,6 +70,36 @@ namespace UnityEngine
 						if (m != null) Invoke(c, m, args);
 						else Invoke(c, Find(c.GetType(), method, 0), null);
 					}
+			Raise(Broadcasted, h => h(method, args));
+		}
+
+		// Stand-ins that aren't scene objects hear the messages too, after the objects (the Play Games room: OnApplicationPause).
+		internal static event Action<string, object[]> Broadcasted;
+
+		// Queues a call for the frame loop, from any thread: it runs in a Frame right after Update (one posted by
+		// a posted call waits for the next Frame). Reset drops what is queued.
+		internal static void Post(Action action)
+		{
+			lock (posted) posted.Enqueue(action);
+		}
+
+		static void RunPosted()
+		{
+			Action[] due;
+			lock (posted) { due = posted.ToArray(); posted.Clear(); }
+			foreach (Action action in due) Try(action);
+		}
+
+		// Calls each handler by itself: one that fails (e.g. on a screen already destroyed) is logged and the others still run.
+		internal static void Raise<T>(T handlers, Action<T> call) where T : Delegate
+		{
+			if (handlers != null) foreach (Delegate h in handlers.GetInvocationList()) Try(() => call((T)h));
+		}
+
+		static void Try(Action action)
+		{
+			try { action(); }
+			catch (Exception e) { Debug.LogException(e); }
 		}
 
 		public static void Reset()
@@ -76,6 +107,7 @@ namespace UnityEngine
 			foreach (GameObject g in objects.ToArray())
 				if (!g.destroyed && g.transform.parentT == null && !g.isPrefabRoot) DestroyNow(g);
 			coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
+			lock (posted) posted.Clear();
 			pendingLoad = null; pendingAsync = null; building = 0;
 			QuitRequested = false; FrameCount = 0;
 			Time.Reset();
@@ -99,6 +131,7 @@ namespace UnityEngine
 					if (r is IEnumerator) StartCoroutine((MonoBehaviour)c, (IEnumerator)r);
 				}
 			CallAll("Update");
+			RunPosted();
 			RunInvokes();
 			RunCoroutines();
 			foreach (Component c in comps.ToArray())
@@ -448,8 +481,6 @@ namespace UnityEngine
 		{
 			GameObject n = new GameObject(src.name);
 			n.active = src.active;
-			n.tag = src.tag;
-			n.layer = src.layer;
 			map[src] = n;
 			map[src.transform] = n.transform;
 			n.transform.localPosition = src.transform.localPosition;
@@ -528,12 +559,11 @@ namespace UnityEngine
 	{
 		public const float fixedStep = 1f / 30f;
 		internal static double now, real;
-		public static float timeScale = 1f;
 		public static float time { get { return (float)now; } }
-		public static float deltaTime { get { return fixedStep * timeScale; } }
+		public static float deltaTime { get { return fixedStep; } }
 		public static float realtimeSinceStartup { get { return (float)real; } }
-		internal static void Advance() { now += (double)fixedStep * timeScale; real += fixedStep; }
-		internal static void Reset() { now = 0; real = 0; timeScale = 1f; }
+		internal static void Advance() { now += fixedStep; real += fixedStep; }
+		internal static void Reset() { now = 0; real = 0; }
 	}
 
 	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }

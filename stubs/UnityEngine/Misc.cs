@@ -56,11 +56,8 @@ namespace UnityEngine
 	{
 		[NonSerialized] Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Color color = Color.white;
-		public Material() { }
-		public Material(Material source) { name = source.name; color = source.color; floats = new Dictionary<string, float>(source.floats); }
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
 		public float GetFloat(string propertyName) { float v; return floats.TryGetValue(propertyName, out v) ? v : 0f; }
-		internal override Object CloneAsset() { return new Material(this); }
 	}
 
 	public class AudioSource : Behaviour
@@ -71,14 +68,13 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material sharedMaterial;
 		[NonSerialized] Material instance;
 		internal override bool IsOn { get { return enabled; } }
 
-		// Like Unity, reading material gives this renderer its own copy of the shared material.
+		// Reading material gives this renderer its own material (a copy starts without one).
 		public Material material
 		{
-			get { if (instance == null) instance = sharedMaterial == null ? new Material() : new Material(sharedMaterial); return instance; }
+			get { return instance ?? (instance = new Material()); }
 			set { instance = value; }
 		}
 	}
@@ -99,16 +95,14 @@ namespace UnityEngine
 	public class Collider2D : Behaviour { public Vector2 offset; }
 	public sealed class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
 
-	// Gravity follows Unity's defaults (Rigidbody.useGravity true, Rigidbody2D.gravityScale 1) unless kinematic.
+	// Gravity follows Unity's defaults (Rigidbody.useGravity true, Rigidbody2D.gravityScale 1).
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
 		public bool useGravity = true;
-		public bool isKinematic;
 
 		internal override void Tick(float dt)
 		{
-			if (isKinematic) return;
 			if (useGravity) velocity += new Vector3(0f, -9.81f * dt, 0f);
 			transform.position += velocity * dt;
 		}
@@ -118,11 +112,9 @@ namespace UnityEngine
 	{
 		public Vector2 velocity;
 		public float gravityScale = 1f;
-		public bool isKinematic;
 
 		internal override void Tick(float dt)
 		{
-			if (isKinematic) return;
 			velocity += new Vector2(0f, -9.81f * gravityScale * dt);
 			transform.position += (Vector3)(velocity * dt);
 		}

@@ -12,7 +12,7 @@ namespace UnityEngine
 
 		public virtual string name { get { return _name; } set { _name = value; } }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		internal virtual Object CloneAsset() { return (Object)MemberwiseClone(); }
+		internal Object CloneAsset() { return (Object)MemberwiseClone(); }
 
 		public static void Destroy(Object obj) { Engine.DestroyLater(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Engine.DestroyLater(obj, t); }
@@ -86,8 +86,6 @@ namespace UnityEngine
 		[NonSerialized] internal List<Component> components = new List<Component>();
 		[NonSerialized] internal bool active = true, isPrefabRoot, keep;
 		[NonSerialized] Transform _transform;
-		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject(string name)
 		{
