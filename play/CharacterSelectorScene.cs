@@ -52,7 +52,7 @@ public static class CharacterSelectorScene
 		upgrader.DefenseButton = UpgradeButton("UpgradeDefense", playerPanel, upgrader, global::UpgradeButton.ButtonTypeEnum.Defense, -4.8f);
 		upgrader.LifeButton = UpgradeButton("UpgradeLife", playerPanel, upgrader, global::UpgradeButton.ButtonTypeEnum.Life, -3.6f);
 
-		// Gems: three sockets (each click opens or closes the inventory), an unequip button per socket, the inventory.
+		// Gems: three sockets (each click opens or closes the inventory), the inventory with an unequip button per socket.
 		GameObject gems = Make.Obj("Gems");
 		GemsController gemsController = gems.AddComponent<GemsController>();
 		GemsInputManager input = gems.AddComponent<GemsInputManager>();
@@ -85,8 +85,9 @@ public static class CharacterSelectorScene
 			sockets[i].playerGemsGrid = grid;
 			sockets[i].GemContainerPrefab = Prefabs.GemContainer;
 
-			// Unequip: the gem in that socket back to the inventory (GemClickListener.UnequipGem of UnequipGemChooser's gem).
-			GameObject unequip = Make.Obj("Unequip" + (i + 1), gems, new Vector3(2 + 1.2f * i, -3, 0));
+			// Unequip: the gem in that socket back to the inventory (GemClickListener.UnequipGem of UnequipGemChooser's gem);
+			// on the panel a socket's click opens, which sets GemsController.character.
+			GameObject unequip = Make.Obj("Unequip" + (i + 1), shadow.gameObject, new Vector3(2 + 1.2f * i, -3, 0));
 			unequip.AddComponent<BoxCollider2D>();
 			UnequipGemChooser chooser = unequip.AddComponent<UnequipGemChooser>();
 			chooser.gem = sockets[i];

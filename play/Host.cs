@@ -145,6 +145,10 @@ public static class Host
 	static string Describe(GameObject o)
 	{
 		StringBuilder s = new StringBuilder();
+		if (!o.transform.localPosition.Equals(Vector3.zero))
+			s.Append(" position=").Append(Format(o.transform.localPosition));
+		if (!o.transform.localScale.Equals(Vector3.one))
+			s.Append(" scale=").Append(Format(o.transform.localScale));
 		foreach (UILabel label in o.GetComponents<UILabel>())
 			s.Append(" \"").Append((label.text ?? "").Replace("\n", "\\n")).Append('"');
 		foreach (UISprite sprite in o.GetComponents<UISprite>()) {
@@ -157,11 +161,19 @@ public static class Host
 		foreach (SpriteRenderer renderer in o.GetComponents<SpriteRenderer>())
 			if (renderer.sprite != null)
 				s.Append(" sprite=").Append(renderer.sprite.name);
+		foreach (Renderer renderer in o.GetComponents<Renderer>()) {
+			if (renderer.material.color != Color.white)
+				s.Append(" material color=").Append(renderer.material.color);
+			foreach (KeyValuePair<string, float> value in renderer.material.floats)
+				s.Append(" material ").Append(value.Key).Append('=').Append(Format(value.Value));
+		}
 		foreach (Animator animator in o.GetComponents<Animator>()) {
 			if (!string.IsNullOrEmpty(animator.CurrentState))
 				s.Append(" state=").Append(animator.CurrentState);
 			if (animator.runtimeAnimatorController != null)
 				s.Append(" controller=").Append(animator.runtimeAnimatorController.name);
+			if (animator.speed != 1f)
+				s.Append(" speed=").Append(Format(animator.speed));
 		}
 		return s.ToString();
 	}
@@ -169,6 +181,11 @@ public static class Host
 	static string Format(float f)
 	{
 		return f.ToString("0.##", CultureInfo.InvariantCulture);
+	}
+
+	static string Format(Vector3 v)
+	{
+		return "(" + Format(v.x) + ", " + Format(v.y) + ", " + Format(v.z) + ")";
 	}
 
 	/// <summary>NGUI's click: OnClick (no parameters) to each component, then the click list wired in the scene, given the typed text.

@@ -67,13 +67,28 @@ public static class MenuScene
 		ranking.Grid.cellHeight = 40;
 		ranking.RankingItem = Prefabs.RankingItem;
 
+		// The message panel: closed (low, flat, its text clear) until Messages opens it and moves the button up with it.
 		GameObject messageBackground = Make.Obj("MessageBackground");
-		messageBackground.AddComponent<TweenPosition>().enabled = false;
-		messageBackground.AddComponent<TweenHeight>().enabled = false;
-		Make.Label("MessageText", messageBackground).gameObject.AddComponent<TweenAlpha>().enabled = false;
-		GameObject messages = Make.Obj("Messages");
+		TweenPosition panelSlide = messageBackground.AddComponent<TweenPosition>();
+		panelSlide.from = new Vector3(0, -460, 0);
+		panelSlide.to = new Vector3(0, -160, 0);
+		panelSlide.enabled = false;
+		TweenHeight panelHeight = messageBackground.AddComponent<TweenHeight>();
+		panelHeight.from = 0;
+		panelHeight.to = 300;
+		panelHeight.enabled = false;
+		UILabel messageText = Make.Label("MessageText", messageBackground);
+		messageText.color = new Color(1f, 1f, 1f, 0f);
+		TweenAlpha textFade = messageText.gameObject.AddComponent<TweenAlpha>();
+		textFade.from = 0f;
+		textFade.enabled = false;
+		messageBackground.transform.localPosition = panelSlide.from;
+		GameObject messages = Make.Obj("Messages", null, new Vector3(560, -320, 0));
 		messages.AddComponent<UIButton>();
-		messages.AddComponent<TweenPosition>().enabled = false;
+		TweenPosition buttonSlide = messages.AddComponent<TweenPosition>();
+		buttonSlide.from = messages.transform.localPosition;
+		buttonSlide.to = new Vector3(560, -20, 0);
+		buttonSlide.enabled = false;
 		messages.AddComponent<MessageButtonClick>().MessageBackground = messageBackground;
 
 		RandomLinesController lines = Make.Add<RandomLinesController>("Lines");

@@ -45,7 +45,7 @@ public static class Prefabs
 		new Fighter { type = CharacterType.Fightonator, name = "Fightonator", description = "A robot built for one thing.", arena = "Factory",
 			primary = 4, secondary = 3, special = 5, attack = 12, defense = 10, life = 38, unlocked = false, unlockedBy = CharacterType.Kassandra },
 		new Fighter { type = CharacterType.Moolk, name = "Moolk", description = "The boss at the end of the story.", arena = "Lair",
-			primary = 5, secondary = 5, special = 2, attack = 12, defense = 12, life = 44, unlocked = false, unlockedBy = CharacterType.Dinnamite, skins = 2 },
+			primary = 5, secondary = 5, special = 2, attack = 12, defense = 12, life = 44, unlocked = false, unlockedBy = CharacterType.Moolk, skins = 2 },
 		new Fighter { type = CharacterType.Bonus, name = "Berto's Car", description = "The bonus stage: break it before the time runs out.", arena = "Parking",
 			primary = 2, secondary = 2, special = 2, attack = 0, defense = 0, life = 40, unlocked = false, unlockedBy = CharacterType.Bonus, skins = 2 },
 	};

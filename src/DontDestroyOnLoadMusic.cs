@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Keeps the menu's music playing across scene loads. A menu loaded again finds the music already
-/// playing and drops its own copy.
+/// playing and drops its own copy. Destroying this component ends the music: its object goes with it.
 /// </summary>
 public class DontDestroyOnLoadMusic : MonoBehaviour {
 
@@ -23,5 +23,6 @@ public class DontDestroyOnLoadMusic : MonoBehaviour {
 		{
 			instance = null;
 		}
+		Destroy(gameObject);
 	}
 }

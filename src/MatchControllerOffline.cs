@@ -34,6 +34,7 @@ public class MatchControllerOffline : MonoBehaviour
 
 		if(PlayerPrefs.GetString("Mode", "Offline") == "Survival")
 		{
+			survivalPointsLabel.text = survivalPoints.ToString();
 		}
 		
 		matchControllerFunctions.OnEnablePlayerControl = new MatchControllerFunctions.OnEnablePlayerControlEvent(OwnEnablePlayerControl);

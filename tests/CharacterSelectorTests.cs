@@ -69,16 +69,19 @@ public class CharacterSelectorTests
 	[Fact]
 	public void ConfirmLoadsTheSearchForAnUnlockedCharacterAndNamesTheUnlockerOfALockedOne()
 	{
-		string output = Play.Start("CharacterSelector");
+		string output = Play.Start("CharacterSelector", "DinnamiteStatistics=MatchesWonAgainstMoolk:1;");
 		Assert.Contains("No character detected", output);
 		Assert.Equal("Dinnamite", Text("Name"));
 
+		// Moolk, the boss, stays locked whoever has beaten it.
 		Play.Type(Previous, Previous, "click Confirm");
 		Assert.Equal("Character locked", Text("NotificationTitle"));
-		Assert.EndsWith(" Dinnamite", Text("NotificationMessage"));
+		Play.Type("click CloseNotification", Previous, "click Confirm");
+		Assert.Equal("Character locked", Text("NotificationTitle"));
+		Assert.EndsWith(" Kassandra", Text("NotificationMessage"));
 		Assert.Equal("CharacterSelector", Application.loadedLevelName);
 
-		output = Play.Type("click CloseNotification", Next, Next, "click Confirm");
+		output = Play.Type("click CloseNotification", Next, Next, Next, "click Confirm");
 		Assert.Contains("Character Selected: Dinnamite", output);
 		Assert.Equal("Dinnamite", PlayerPrefs.GetString("PlayerCharacterType"));
 		Assert.Equal("SearchingMatch", Application.loadedLevelName);

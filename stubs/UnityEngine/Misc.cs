@@ -54,7 +54,7 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		[NonSerialized] Dictionary<string, float> floats = new Dictionary<string, float>();
+		[NonSerialized] public Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Color color = Color.white;
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
 		public float GetFloat(string propertyName) { float v; return floats.TryGetValue(propertyName, out v) ? v : 0f; }
