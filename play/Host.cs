@@ -162,9 +162,10 @@ public static class Host
 			if (renderer.sprite != null)
 				s.Append(" sprite=").Append(renderer.sprite.name);
 		foreach (Renderer renderer in o.GetComponents<Renderer>()) {
-			if (renderer.material.color != Color.white)
-				s.Append(" material color=").Append(renderer.material.color);
-			foreach (KeyValuePair<string, float> value in renderer.material.floats)
+			Material material = renderer.material;
+			if (material.color != Color.white)
+				s.Append(" material color=").Append(material.color);
+			foreach (KeyValuePair<string, float> value in material.floats)
 				s.Append(" material ").Append(value.Key).Append('=').Append(Format(value.Value));
 		}
 		foreach (Animator animator in o.GetComponents<Animator>()) {
