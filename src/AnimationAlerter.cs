@@ -19,7 +19,7 @@ public class AnimationAlerter : MonoBehaviour {
     {
         if (Application.loadedLevelName.Equals("Game") || Application.loadedLevelName.Equals("Bonus") || Application.loadedLevelName.Equals("Anims"))
         {
-            _timeBefore = _timeAfter = 0.0f;
+            _timeBefore = _timeAfter = Time.realtimeSinceStartup;
             gameFighterPivot = gameObject.transform.parent.gameObject;
             gameOpponentPivot = gameFighterPivot.GetComponent<OpponentRef>().gameFighterOpponetPivot;
             gameOpponentAnimationTransitioner = gameOpponentPivot.GetComponentInChildren<AnimationTransitioner>();

@@ -56,10 +56,11 @@ public class AnimationTransitioner : MonoBehaviour
 	IEnumerator PlayAnim(string anim)
 	{
 		// After "hit3" the fighter plays "walk" and then returns to idle; other hits go straight
-		// back to idle unless the fighter has died meanwhile.
+		// back to idle. Neither happens once the fighter has died meanwhile.
 		StartCoroutine( GetComponent<Animator>().PlayWithOptions(anim,() => {
-			if(anim.Equals("hit3")){
+			if(anim.Equals("hit3") && !dead){
 		StartCoroutine( GetComponent<Animator>().PlayWithOptions("walk" ,() => {
+			if(!dead)
 			gameObject.GetComponent<Animator>().Play("idle");
 			}));
 			}else{

@@ -31,8 +31,7 @@ public class BonusBertoCar : MonoBehaviour
 	{
 		pFighter.LifePoints = pFighter.LifePoints - damage;
 		
-		// Only an exact 0 counts as destroyed; damage that overshoots below zero takes the
-		// under-half branch.
+		// The LifePoints setter stops at 0, so damage that overshoots also counts as destroyed.
 		if( pFighter.LifePoints == 0 )
 		{
 			DamageDeath.SetActive(true);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class CharacterLoader : MonoBehaviour
 {
@@ -46,12 +47,12 @@ public class CharacterLoader : MonoBehaviour
             return characterComponent;
         }
 
-        // Parsing uses the current culture, as the save does, so a culture that writes decimals
-        // with a comma would shift every field.
+        // Parsing uses the invariant culture, as the save does, so a culture that writes decimals
+        // with a comma cannot shift the fields.
         string[] characterSplit = characterSerialized.Split(new char[] { ',' });
-        characterComponent.Attack = float.Parse(characterSplit[(int)CharacterProperty.Attack]);
-        characterComponent.Defense = float.Parse(characterSplit[(int)CharacterProperty.Defense]);
-        characterComponent.Life = float.Parse(characterSplit[(int)CharacterProperty.Life]);
+        characterComponent.Attack = float.Parse(characterSplit[(int)CharacterProperty.Attack], CultureInfo.InvariantCulture);
+        characterComponent.Defense = float.Parse(characterSplit[(int)CharacterProperty.Defense], CultureInfo.InvariantCulture);
+        characterComponent.Life = float.Parse(characterSplit[(int)CharacterProperty.Life], CultureInfo.InvariantCulture);
         characterComponent.RealLevel = int.Parse(characterSplit[(int)CharacterProperty.RealLevel]);
         characterComponent.UpgradedLevel = int.Parse(characterSplit[(int)CharacterProperty.UpgradedLevel]);
         characterComponent.Experience = int.Parse(characterSplit[(int)CharacterProperty.Experience]);
@@ -79,9 +80,9 @@ public class CharacterLoader : MonoBehaviour
     public void SaveCharacterToPlayerPrefs(CharacterTypeToPrefab.CharacterType characterType, Character character)
     {
         // Field order must match CharacterProperty; the key is the enum name of the type.
-        string characterSerialized = character.Attack + "," +
-                                       character.Defense + "," +
-                                       character.Life + "," +
+        string characterSerialized = character.Attack.ToString(CultureInfo.InvariantCulture) + "," +
+                                       character.Defense.ToString(CultureInfo.InvariantCulture) + "," +
+                                       character.Life.ToString(CultureInfo.InvariantCulture) + "," +
                                        character.RealLevel + "," +
                                        character.UpgradedLevel + "," +
                                        character.Experience + "," +
@@ -94,9 +95,9 @@ public class CharacterLoader : MonoBehaviour
 
     public void SaveEnemyToPlayerPrefs(Character character)
     {
-        string characterSerialized = character.Attack + "," +
-                                       character.Defense + "," +
-                                       character.Life + "," +
+        string characterSerialized = character.Attack.ToString(CultureInfo.InvariantCulture) + "," +
+                                       character.Defense.ToString(CultureInfo.InvariantCulture) + "," +
+                                       character.Life.ToString(CultureInfo.InvariantCulture) + "," +
                                        character.RealLevel + "," +
                                        character.UpgradedLevel + "," +
                                        character.Experience + "," +

@@ -16,6 +16,15 @@ public class DefenseGem : Gem {
 		description = "adds "+parameter+" point(s) to the player defense.";
 	}
 
+	/// <summary>
+	/// Unsubscribes so a destroyed gem is not called later.
+	/// </summary>
+	void OnDestroy(){
+		if (matchController != null) {
+			matchController.afterDamageListener -= this.Effect;
+		}
+	}
+
 	void Effect(Gem.Owner attacker, ref float lifePoints, ref float damageTotal, ref bool deathBlowSaviorUsed){
 	}
 }

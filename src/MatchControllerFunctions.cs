@@ -154,7 +154,7 @@ public class MatchControllerFunctions : MonoBehaviour
 			turnTimmer.labelLerp.onLabelLerpFinished += EndTurnTimer;
 		}
 
-		// The match stopwatch starts here and is read only in EndMatch.
+		// The match stopwatch starts here and is stopped in EndMatch; TimePlayed adds up the turns.
 		_matchStopWatch.Start();
         _matchEnded = false;
         _turnEnded = false;
@@ -179,12 +179,14 @@ public class MatchControllerFunctions : MonoBehaviour
 
 	private void Update ()
 	{
+#if UNITY_EDITOR
 		if (Input.GetKeyDown (KeyCode.W)) {
 			StartCoroutine (EndMatch (true, 3f));
 		}
 		if (Input.GetKeyDown (KeyCode.L)) {
 			StartCoroutine (EndMatch (false, 3f));
 		}
+#endif
 		if (!_matchEnded) {
             if (variables.playing) {
                 if (variables.showingBattleGrid) {
@@ -334,6 +336,8 @@ public class MatchControllerFunctions : MonoBehaviour
 		if(PlayerPrefs.GetString("TurnOrder").Equals("First")){
 			TouchesLabel.GetComponent<UILabel>().text = MAXTOUCHS+"/"+MAXTOUCHS;
 			variables.playing = true;
+			_turnStopWatch.Reset();
+			_turnStopWatch.Start();
 			if(turnTimmer!=null){
 				// An attack turn allows 30 seconds and a defense turn 6, matching
 				// EnablePlayerControl and ActivateDefense.
@@ -395,11 +399,10 @@ public class MatchControllerFunctions : MonoBehaviour
 		float accuracy = 0;
 		float movDefense = defenseController.TotalDefenseBonus;
 
-		turnTimmer.AddTime(1);
-		playerStatistics.increaseData("DefenseHits");
-		if(OnDefenseHit != null){
-			OnDefenseHit(distanceFromCenter);
+		if(turnTimmer!=null){
+			turnTimmer.AddTime(1);
 		}
+		playerStatistics.increaseData("DefenseHits");
 
 		// Accuracy is full inside 0.25, falls linearly to zero at 0.75, and is zero beyond. For
 		// example, a distance of 0.5 gives 1 - 0.25 * 2 = 0.5.
@@ -667,8 +670,8 @@ public class MatchControllerFunctions : MonoBehaviour
         CalculateEnemyDamage (gameFighterGOP2);
         CalculateAnimations ();
 
-		// Ten failed tiles equals the default MAXTOUCHS, that is, every touch of the turn missed.
-		if(attacksFailed >= 10){
+		// As many failed tiles as MAXTOUCHS: every touch of the turn missed.
+		if(attacksFailed >= MAXTOUCHS){
 			SocialFunctions.IncrementAchievement(SocialFunctions.Achievements.Fail_all_one_turn,1);
 		}
 		// Reset every turn so the achievement counts misses within a single turn only.
@@ -1060,8 +1063,6 @@ public class MatchControllerFunctions : MonoBehaviour
         }
 		PlayerPrefs.SetInt("XpGainedLastCombat",xpGained);
 		_matchStopWatch.Stop();
-		// The whole match duration, measured from Awake.
-		playerStatistics.increaseData("TimePlayed",(int)_matchStopWatch.Elapsed.TotalSeconds); 
 		SocialFunctions.SavePlayerPrefsToCloud();
 		if(OnEndMatch != null){
 			OnEndMatch(win);

@@ -84,13 +84,13 @@ public class PlayerFighter : MonoBehaviour {
 		// The field is written directly so the LifePoints setter does not run here; the life bar
 		// is redrawn only after the defence bar animation ends.
 		lifePoints -= damageToLife;
+		defenseValue = defenseRemaining;
 
 		StartCoroutine(UpdateSliderProggresiveCoroutine(defenseBar, defenseRemaining, 4.0f, 0.1f, () => { RecalculateLife(damageToLife); }));
 	}
 	
 	private void RecalculateLife(float lifeDamage)
 	{
-		DefenseValue = 0;
 		UpdateLifeBar();
 	}
 	
@@ -113,7 +113,6 @@ public class PlayerFighter : MonoBehaviour {
 				() => { StartCoroutine(UpdateSliderProggresiveCoroutine(darklifebar, lifePoints, 0.75f, 0.5f));} ));				
 
 			}	
-			DefenseValue = 0;
 		}
 	}
 

@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Puppycode.Util;
 using UnityEngine;
 using Xunit;
@@ -95,9 +97,16 @@ public class MatchTests
 		Assert.Equal(21 - 13, enemy.LifePoints);
 		Assert.Equal("DEF", Text("Touches"));
 
-		// Four taps on the target's centre: (2 + 0.5 × Defense 10) × 4 absorbs the enemy's attack.
-		Play.Type("tap DefenseTarget", "tap DefenseTarget", "tap DefenseTarget", "tap DefenseTarget", "wait 8");
+		// Four taps on the target's centre: (2 + 0.5 × Defense 10) × 4 absorbs the enemy's attack, each tap told once.
+		int hits = 0;
+		Find("MatchOffline").GetComponent<MatchControllerFunctions>().OnDefenseHit += distance => hits++;
+		Play.Type("tap DefenseTarget", "tap DefenseTarget", "tap DefenseTarget", "tap DefenseTarget", "wait 2.5");
+		Assert.Equal(4, hits);
+		// The enemy's damage is taken from the defense; the rest stays until the player's turn.
+		Assert.Equal(28 - Find("MatchData").GetComponent<Variables>().totalDamage, Fighter("PlayerPivot").DefenseValue);
+		Play.Type("wait 5.5");
 		Assert.Equal(20, Fighter("PlayerPivot").LifePoints);
+		Assert.Equal(0, Fighter("PlayerPivot").DefenseValue);
 		Assert.Equal("10/10", Text("Touches"));
 		Assert.Contains("DefenseCompletedCount:1", PlayerPrefs.GetString("DinnamiteStatistics"));
 	}
@@ -118,19 +127,36 @@ public class MatchTests
 	}
 
 	[Theory]
-	[InlineData("", 36, "10,10,40,3,1,14,True,0")]
+	[InlineData("", 36, "10", "10,10,40,3,1,14,True,0", "")]
 	// GAPS §1.9: the reward gem adds to the win's XP.
-	[InlineData("RewardBonusXP;5|", 41, "10,10,40,3,1,19,True,0")]
-	public void WinAddsXpByDifficultyAndLevelGapAndLevelsUpPastTheThreshold(string gems, int xp, string saved)
+	[InlineData("RewardBonusXP;5|", 41, "10", "10,10,40,3,1,19,True,0", "")]
+	// A culture that writes decimals with a comma reads and saves the same fields.
+	[InlineData("", 36, "10.5", "10.5,10,40,3,1,14,True,0", "de-DE")]
+	public void WinAddsXpByDifficultyAndLevelGapAndLevelsUpPastTheThreshold(string gems, int xp, string attack, string saved, string culture)
 	{
-		Play.Start("Game", "PlayerCharacterType=Dinnamite", "Dinnamite=10,10,40,2,1,40,True,0", "EnemyCharacterType=Vinnie",
-			"nextEnemyStats=11,9,40,4,1,0,True,0", "Mode=Offline", "Difficulty=IronFist", "DinnamiteGems=" + gems);
-		Play.Type("wait 1", "key W", "wait 5");
-		Assert.Equal("EndOfMatch", Application.loadedLevelName);
-		// IronFist 30 + 3 × (4 - 2) levels; 40 + 36 is past 2 × (25 + 3 × 2) = 62: level 3 with 14 left.
-		Assert.Equal(xp, PlayerPrefs.GetInt("XpGainedLastCombat"));
-		Assert.Equal(saved, PlayerPrefs.GetString("Dinnamite"));
-		Assert.Contains("TotalWins:1;MatchesWonAgainstVinnie:1;PlayerLevel:1", PlayerPrefs.GetString("DinnamiteStatistics"));
+		CultureInfo before = CultureInfo.CurrentCulture;
+		try {
+			if (culture != "")
+				CultureInfo.CurrentCulture = new CultureInfo(culture);
+			Play.Start("Game", "PlayerCharacterType=Dinnamite", "Dinnamite=" + attack + ",10,40,2,1,40,True,0", "EnemyCharacterType=Vinnie",
+				"nextEnemyStats=11,9,2,4,1,0,True,0", "Mode=Offline", "Difficulty=IronFist", "DinnamiteGems=" + gems);
+			// W and L end a match in the editor only.
+			Play.Type("wait 1", "key W", "key L", "wait 5");
+			Assert.Equal("Game", Application.loadedLevelName);
+			Assert.Equal(float.Parse(attack, CultureInfo.InvariantCulture), Fighter("PlayerPivot").GetComponent<Character>().Attack);
+			// TimePlayed adds up the turns' seconds: this first attack turn lasts one.
+			Thread.Sleep(1100);
+			Tap("Primary", "Secondary", "Special");
+			Play.Type("wait 9");
+			Assert.Equal("EndOfMatch", Application.loadedLevelName);
+			// IronFist 30 + 3 × (4 - 2) levels; 40 + 36 is past 2 × (25 + 3 × 2) = 62: level 3 with 14 left.
+			Assert.Equal(xp, PlayerPrefs.GetInt("XpGainedLastCombat"));
+			Assert.Equal(saved, PlayerPrefs.GetString("Dinnamite"));
+			Assert.Contains("TotalWins:1;MatchesWonAgainstVinnie:1;PlayerLevel:1", PlayerPrefs.GetString("DinnamiteStatistics"));
+			Assert.Contains("TimePlayed:1;", PlayerPrefs.GetString("DinnamiteStatistics"));
+		} finally {
+			CultureInfo.CurrentCulture = before;
+		}
 	}
 
 	[Fact]
@@ -164,8 +190,9 @@ public class MatchTests
 		Assert.Equal(13f, PlayerPrefs.GetFloat("Survival_Life"));
 		Assert.Equal(3, PlayerPrefs.GetInt("SurvivalPoints"));
 
-		Play.Restart("Game");
-		string output = Play.Type("wait 1", "key L", "wait 5");
+		// The next fight starts on 0.5 life: the player lets the attack turn run out and the enemy knocks it out.
+		Play.Restart("Game", "Survival_Life=0.5");
+		string output = Play.Type("wait 50");
 		Assert.Equal("Lose", PlayerPrefs.GetString("Match_Result"));
 		Assert.False(PlayerPrefs.HasKey("Survival_Life"));
 		Assert.Contains("score 3 on leaderboard", output);

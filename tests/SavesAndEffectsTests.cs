@@ -23,8 +23,8 @@ public class SavesAndEffectsTests
 	[Fact]
 	public void EndOfMatchSavesProgressToTheCloudAndTheNextStartReadsItBack()
 	{
-		Play.Start("Game", Match.Concat(new[] { "PlayerCharacterType=Dinnamite", "showAds=0" }).ToArray());
-		string output = Play.Type("wait 0.5", "key W", "wait 6");
+		Play.Start("Game", Match.Concat(new[] { "PlayerCharacterType=Dinnamite", "showAds=0", "nextEnemyStats=11,9,2,1,1,0,True,0" }).ToArray());
+		string output = Play.Type("wait 0.5") + TapTiles(Patterns()) + Play.Type("wait 6");
 		Assert.Contains("File saved", output);
 		string[] save = File.ReadAllText(SaveFile).Split('\n');
 		Assert.Equal(new[] { "4", "0", "0", "Dinnamite" }, save.Take(4));
@@ -152,6 +152,11 @@ public class SavesAndEffectsTests
 		Assert.Equal(-1.8f, Find("Pivot1").transform.localPosition.x, 3);
 		Play.Type("click Pivot1", "wait 0.1");
 		Assert.Equal("idle", fighter1.CurrentState);
+
+		// A knockout while hit3 and its walk still play keeps the death pose.
+		Play.Start("Anims");
+		Play.Type("click Fighter1 attack3", "wait 0.7", "click Fighter1 attack1", "wait 2");
+		Assert.Equal("dead1", Find("Fighter2").GetComponent<Animator>().CurrentState);
 	}
 
 	[Fact]
