@@ -111,17 +111,20 @@ public class MatchTests
 		Assert.Contains("DefenseCompletedCount:1", PlayerPrefs.GetString("DinnamiteStatistics"));
 	}
 
-	[Fact]
-	public void CompletedPatternsShowAttackThenComboThenPerfect()
+	[Theory]
+	[InlineData("Primary", "Secondary", "Special")]
+	[InlineData("Special", "Primary", "Secondary")]
+	[InlineData("Secondary", "Special", "Primary")]
+	public void CompletedPatternsShowAttackThenComboThenPerfect(string first, string second, string last)
 	{
 		// GAPS §1.6; MoreTouchesGem's two touches make the third pattern reachable.
 		Play.Start("Game", "PlayerCharacterType=Dinnamite", "EnemyCharacterType=Kassandra", "Mode=Offline", "DinnamiteGems=MoreTouches;2|");
 		Play.Type("wait 3");
-		Tap("Primary");
+		Tap(first);
 		Assert.Equal(" +1 Attack", Text("Feedback"));
-		Tap("Secondary");
+		Tap(second);
 		Assert.Equal(" +1 Attack\n +1 Combo", Text("Feedback"));
-		Tap("Special");
+		Tap(last);
 		Assert.Equal("Perfect!", Text("Feedback"));
 		Assert.Contains("TripleComboCounter:1", PlayerPrefs.GetString("DinnamiteStatistics"));
 	}
