@@ -62,17 +62,18 @@ public class SwiperController : MonoBehaviour
                 {
                     swipeEnded = false;
                     initTouchPos = touch.position;
+                    timeBefore = Time.time;
                 }
 
-                // swipeEnded is set on the first live touch, so each touch that began is evaluated
+                // swipeEnded is set once a touch is evaluated, so each touch that began is evaluated
                 // at most once until a new touch begins.
                 if ((touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled) && !swipeEnded)
                 {
-                    swipeEnded = true;
                     fingerCount++;
 
                     if (fingerCount == 1 && touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Ended)
                     {
+                        swipeEnded = true;
                         Vector2 swipeEndPosition = touch.position;
                         EvaluateSpeed(initTouchPos, swipeEndPosition);
                     }
@@ -82,7 +83,7 @@ public class SwiperController : MonoBehaviour
     }
 
     /// <summary>
-    /// Speed is pixels per second from the last mouse press time; a 300 px drag over 0.2 s gives
+    /// Speed is pixels per second from the last mouse press or touch start; a 300 px drag over 0.2 s gives
     /// 1500 and counts, over 0.5 s gives 600 and is ignored.
     /// </summary>
     void EvaluateSpeed(Vector2 positionBefore, Vector2 positionAfter)

@@ -24,6 +24,13 @@ public class CharacterSelectorTests
 		return Shown().GetComponent<Animator>().runtimeAnimatorController.name;
 	}
 
+	/// <summary>One frame with a finger at x (y 400) in that phase.</summary>
+	static void Touch(TouchPhase phase, float x)
+	{
+		Input.SetTouches(new UnityEngine.Touch { phase = phase, position = new Vector2(x, 400) });
+		Play.Capture(Engine.Frame);
+	}
+
 	[Fact]
 	public void FastDragBrowsesBothWaysAndWrapsShowingSavedSkinGemsAndBars()
 	{
@@ -47,6 +54,14 @@ public class CharacterSelectorTests
 		Play.Type(Next, "wait 0.1");
 		Assert.Equal("Vinnie", Text("Name"));
 		Assert.Null(Find("Socket1").GetComponentInChildren<Gem>());
+
+		// A fast finger swipe to the right, a while after the last mouse press: one step back, once per touch.
+		Play.Type("wait 1");
+		Touch(TouchPhase.Began, 500);
+		Touch(TouchPhase.Moved, 700);
+		Touch(TouchPhase.Moved, 900);
+		Touch(TouchPhase.Ended, 900);
+		Assert.Equal("Dinnamite", Text("Name"));
 	}
 
 	[Fact]

@@ -22,6 +22,7 @@ namespace UnityEngine
 		public static void MouseDown(Vector3 screenPos) { mousePosition = screenPos; mouseDown = true; }
 		public static void MouseUp(Vector3 screenPos) { mousePosition = screenPos; mouseUp = true; }
 		public static void MouseMove(Vector3 screenPos) { mousePosition = screenPos; }
+		public static void SetTouches(params Touch[] t) { _touches = t; }
 
 		internal static void EndFrame() { keys.Clear(); mouseDown = false; mouseUp = false; _touches = new Touch[0]; }
 		internal static void Clear() { EndFrame(); mousePosition = Vector3.zero; }
