@@ -12,7 +12,7 @@ public class AndroidBackScene : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             if(SceneToLoad == "__QUIT__")
             {
