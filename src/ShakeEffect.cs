@@ -33,7 +33,7 @@ public class ShakeEffect : MonoBehaviour
 	}	
 
 	public void StopShaking (){
-		enabled = false;
+		intensity = 0;
 	}	
 	
 	

@@ -130,12 +130,16 @@ public class SavesAndEffectsTests
 		string output = Play.Type("click Fighter1 attack1", "wait 0.4");
 		Assert.Equal("hit1", fighter2.CurrentState);
 		Assert.NotEqual(new Vector3(0, 0, -10), camera.position);
+		Camera.main.GetComponent<ShakeEffect>().StopShaking();
+		Play.Type("wait 0.1");
+		Assert.Equal(new Vector3(0, 0, -10), camera.position);
 		Assert.Equal(-2, Find("Pivot1").transform.localPosition.z);
 		Assert.True(Find("attack1_hit1").activeSelf);
 		Assert.Contains("Wwise event: Play_Hit", output);
 
 		Play.Type("wait 1", "click Fighter1 attack_combo3", "wait 0.4");
 		Assert.Equal("hit1", fighter2.CurrentState);
+		Assert.NotEqual(new Vector3(0, 0, -10), camera.position);
 		Assert.Equal(20, fighter2.GetComponent<PlayerFighter>().LifePoints);
 		output = Play.Type("wait 1.6");
 		Assert.Equal(new Vector3(0, 0, -10), camera.position);
