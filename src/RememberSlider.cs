@@ -21,9 +21,9 @@ public class RememberSlider : MonoBehaviour {
 	}
 	
 	private IEnumerator ReduceRadialSlider() {
-		// Runs secondsToWait + 1 cycles. Each cycle drains the fill over about one second, then
+		// Runs secondsToWait cycles. Each cycle drains the fill over about one second, then
 		// resets it.
-		for (int i = 0; i < secondsToWait + 1; i++) {
+		for (int i = 0; i < secondsToWait; i++) {
 			float tparam = 0f;
 			
 			while (rememberSprite.fillAmount >= 0.01) {

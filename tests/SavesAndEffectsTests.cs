@@ -175,8 +175,9 @@ public class SavesAndEffectsTests
 		string output = Play.Type("click Remember 2", "wait 1.1");
 		Assert.Equal("1", Text("RememberSeconds"));
 		output += Play.Type("wait 2.5");
-		Assert.Equal(new[] { "Wwise event: Play_Menu_Countdown10to2", "Wwise event: Play_Menu_Countdown1", "Wwise event: Play_Menu_Countdown10to2" },
+		Assert.Equal(new[] { "Wwise event: Play_Menu_Countdown10to2", "Wwise event: Play_Menu_Countdown1" },
 			output.Split('\n').Where(l => l.Contains("Countdown")));
+		Assert.Equal("0", Text("RememberSeconds"));
 
 		Play.Start("Game", Match.Concat(new[] { "PlayerCharacterType=Dinnamite" }).ToArray());
 		Assert.Equal(0.53f, Find("TouchesGlow").transform.localScale.x, 3);
