@@ -35,8 +35,7 @@ public class SwipeManager : MonoBehaviour
 		if(Input.GetMouseButtonDown(0)) {
 			firstPressPos = Input.mousePosition;
 			
-			// Only the mouse path records the press time; touch swipes are timed against the last
-			// mouse press.
+			// The mouse path records the press time here; a touch records it when it begins.
 			timeBefore = Time.time;
 		}
 		
@@ -58,6 +57,7 @@ public class SwipeManager : MonoBehaviour
 			if(touch.phase == TouchPhase.Began) {
 				swipeEnded = false;
 				initTouchPos = touch.position;
+				timeBefore = Time.time;
 			}
 			
 			// The flag lets only one touch per gesture reach the speed check until a new touch
@@ -66,12 +66,12 @@ public class SwipeManager : MonoBehaviour
 			   touch.phase != TouchPhase.Canceled
 			   && !swipeEnded) {
 				
-				swipeEnded = true;
 				fingerCount++;
 
 				if(fingerCount == 1 && touch.phase == TouchPhase.Moved ||
 				   touch.phase == TouchPhase.Ended) {
 					
+					swipeEnded = true;
 					Vector2 swipeVector = touch.position;
 					
 					EvaluateSpeed(initTouchPos, swipeVector);
