@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Runs in the editor as well, so Start creates a copy of charac there too.
+/// Runs in the editor as well; Start creates a copy of charac only in play mode.
 /// </summary>
 [ExecuteInEditMode]
 public class CharacterCard : MonoBehaviour
@@ -11,7 +11,8 @@ public class CharacterCard : MonoBehaviour
 	public GameObject charac;
 	void Start()
 	{
-		Instantiate(charac);
+		if (Application.isPlaying)
+			Instantiate(charac);
 
 	}
 	

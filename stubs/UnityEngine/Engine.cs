@@ -571,6 +571,7 @@ namespace UnityEngine
 	public sealed class Application
 	{
 		public static string loadedLevelName { get; internal set; }
+		public static bool isPlaying { get { return true; } }
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
 		public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.RequestLoadAsync(levelName); }
