@@ -96,12 +96,12 @@ public class SwipeManager : MonoBehaviour
 		
 		if(speed > 1000){
 			
-			if(Vector2.Dot(direction, Vector2.right) > 0){
+			if(Vector2.Dot(direction, Vector2.right) > Mathf.Abs(direction.y)){
 				// A rightward drag raises Left and a leftward drag raises Right.
 				if(swipeEvent != null) swipeEvent(SwipeDirection.Left);
 			} 
 			
-			if(Vector2.Dot(direction, -Vector2.right) > 0){
+			if(Vector2.Dot(direction, -Vector2.right) > Mathf.Abs(direction.y)){
 				if(swipeEvent != null) swipeEvent(SwipeDirection.Right);
 			}
 			

@@ -97,13 +97,13 @@ public class SwiperController : MonoBehaviour
         if (speed > 1000)
         {
             // A drag toward the right moves to the previous character and a drag toward the left
-            // moves to the next one; a purely vertical drag matches neither test and does nothing.
-            if (Vector2.Dot(moveVector, Vector2.right) > 0)
+            // moves to the next one; a mostly vertical drag matches neither test and does nothing.
+            if (Vector2.Dot(moveVector, Vector2.right) > Mathf.Abs(moveVector.y))
             {
                 SwipeCharacter(SwipeDirectionEnum.Left);
             }
 
-            if (Vector2.Dot(moveVector, -Vector2.right) > 0)
+            if (Vector2.Dot(moveVector, -Vector2.right) > Mathf.Abs(moveVector.y))
             {
                 SwipeCharacter(SwipeDirectionEnum.Right);
             }
