@@ -73,6 +73,7 @@ public class GemsInputManager : MonoBehaviour {
 				socket.Gem = newGem.GetComponent<Gem>();
 				socket.Gem.Parameter = pressedGem.Parameter;
 				socket.Gem.state = Gem.State.Selected;
+				socket.Gem.PressedEffect.SetActive(false);
 				newGem.GetComponentInChildren<UISprite>().panel = null;
 				newGem.transform.parent = socket.transform;
 				newGem.transform.localPosition = Vector3.zero;
