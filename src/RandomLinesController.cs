@@ -61,9 +61,10 @@ public class RandomLinesController : MonoBehaviour {
 			}
 
 			// Assigning through material creates a separate material instance per line, set to 60%
-			// alpha.
+			// alpha, and destroyed with the line.
 			go.GetComponent<SpriteRenderer>().material.color = new Color(1f, 1f, 1f, 0.6f);
 
+			Destroy (go.GetComponent<SpriteRenderer>().material, 3f);
 			Destroy (go, 3f);
 
 		}
