@@ -27,7 +27,7 @@ public class CharacterLevelUpgrader : MonoBehaviour
 		OnCharacterChanged (true);
 	}
 
-	private void Destroy()
+	private void OnDestroy()
 	{
 		swipeController.swipeEvent -= OnCharacterChanged;
 	}
