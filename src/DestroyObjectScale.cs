@@ -13,6 +13,6 @@ public class DestroyObjectScale : MonoBehaviour {
 	IEnumerator ScaleAndDestroy () {
         yield return new WaitForSeconds(startDelay);
         GetComponent<Collider>().enabled = false;
-        Destroy(gameObject, 1f);
+        Destroy(gameObject, time);
     }
 }
