@@ -12,6 +12,7 @@ public class MatchmakingOnline : MonoBehaviour {
     private Timer timer;
     private int playerLevel = 1;
     private bool connected = true;
+    private volatile bool checkConnection = false;
 
     public void Awake()
     {
@@ -24,8 +25,17 @@ public class MatchmakingOnline : MonoBehaviour {
 
         timer = new Timer();
         timer.Interval = 5000;
-        timer.Elapsed += CheckInternetConnection;
+        timer.Elapsed += (source, e) => checkConnection = true;
         timer.Start();
+    }
+
+    void Update()
+    {
+        if (checkConnection)
+        {
+            checkConnection = false;
+            CheckInternetConnection(this, null);
+        }
     }
 
     public void resetEnemy()

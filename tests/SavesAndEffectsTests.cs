@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 using static Play;
@@ -195,6 +196,13 @@ public class SavesAndEffectsTests
 		free.Stop();
 		try {
 			Play.Start("SearchingMatch", "Mode=Online", "PlayerCharacterType=Dinnamite");
+			// The connection check every 5 seconds runs on the frame loop: no frame, no change to the scene.
+			Application.internetReachability = NetworkReachability.NotReachable;
+			Thread.Sleep(5500);
+			Assert.Null(Find("NoInternet"));
+			Play.Type("wait 0.1");
+			Assert.NotNull(Find("NoInternet"));
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			string output = Play.Type("wait 0.3", "pause", "wait 0.3");
 			Assert.Contains("Play Games: left the room", output);
 			Assert.Equal("Intro", Application.loadedLevelName);
@@ -206,6 +214,7 @@ public class SavesAndEffectsTests
 			Assert.Contains("Play Games: left the room", output);
 		} finally {
 			Environment.SetEnvironmentVariable("PLAY_GAMES_ROOM", null);
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}
 	}
 }
