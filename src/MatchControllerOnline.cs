@@ -85,6 +85,7 @@ public class MatchControllerOnline : MonoBehaviour
     {
         if (!loadingPostMatchScreen)
         {
+            loadingPostMatchScreen = true;
             DateTime pst = GetPacificStandardTime(DateTime.Now);
             if (pst.Day > PlayerPrefs.GetInt("LastOnlineDay", 0) || pst.Month > PlayerPrefs.GetInt("LastOnlineMonth", 0) || (PlayerPrefs.GetInt("LastOnlineMonth", 0) > 1 && pst.Month == 1))
             {
@@ -92,6 +93,8 @@ public class MatchControllerOnline : MonoBehaviour
                 PlayerPrefs.SetInt("LastOnlineMonth", pst.Month);
                 onlineMatchesWon = 0;
                 onlineMatchesLost = 0;
+                PlayerPrefs.SetInt("OnlineMatchesWon", onlineMatchesWon);
+                PlayerPrefs.SetInt("OnlineMatchesLost", onlineMatchesLost);
             }
 
 

@@ -27,7 +27,7 @@ public class OnlineTests
 		public readonly string PeerPrefs = Path.Combine(Path.GetTempPath(), "online-peer-" + Guid.NewGuid().ToString("N") + ".txt");
 		public readonly StringBuilder Output = new StringBuilder();
 
-		public Match(string stats)
+		public Match(string stats, params string[] prefs)
 		{
 			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 			free.Start();
@@ -45,7 +45,7 @@ public class OnlineTests
 			peer.OutputDataReceived += (s, e) => { lock (peerOutput) peerOutput.AppendLine(e.Data); };
 			peer.BeginOutputReadLine();
 			Peer("click Confirm");
-			Play.Start("CharacterSelector", "Mode=Online", "PlayerCharacterType=Dinnamite", "Dinnamite=" + stats);
+			Play.Start("CharacterSelector", new[] { "Mode=Online", "PlayerCharacterType=Dinnamite", "Dinnamite=" + stats }.Concat(prefs).ToArray());
 			Output.Append(Play.Type("click Confirm"));
 		}
 
@@ -95,7 +95,8 @@ public class OnlineTests
 	[Fact]
 	public void TwoGamesExchangeFightersDrawTurnsAndPlayToAKnockout()
 	{
-		using (Match match = new Match("80,10,40,1,1,0,True,0")) {
+		// Three losses stored on an earlier day: the first match of this day counts from zero.
+		using (Match match = new Match("80,10,40,1,1,0,True,0", "OnlineMatchesLost=3")) {
 			// The search: each side shows the other's fighter, name and level and stores its stats.
 			match.Until(() => Application.loadedLevelName == "SearchingMatch" && Text("EnemyName") == "Kassandra", 10);
 			Assert.Equal("Level 1", Text("EnemyLevel"));
@@ -123,6 +124,7 @@ public class OnlineTests
 			Assert.Contains("Attack received: attack1||||3|0|0" + Environment.NewLine, match.PeerOutput, StringComparison.Ordinal);
 			Assert.Equal("Win", PlayerPrefs.GetString("Match_Result"));
 			Assert.Equal(1, PlayerPrefs.GetInt("OnlineMatchesWon"));
+			Assert.Equal(0, PlayerPrefs.GetInt("OnlineMatchesLost"));
 			Assert.Contains("Play Games: score 100 on leaderboard", match.Output.ToString());
 			Assert.False(PlayGamesPlatform.Instance.RealTime.IsRoomConnected());
 			Assert.Equal("Lose", match.PeerPref("Match_Result"));
@@ -144,6 +146,8 @@ public class OnlineTests
 			Assert.Equal(2, match.PeerOutput.Split("Ignoring malformed character data").Length - 1);
 			Assert.Equal("Dinnamite", match.PeerPref("EnemyCharacterType"));
 
+			// The room is left (OnLeftRoom) as the app pauses, in one frame: the loss is counted and reported once.
+			match.Output.Append(Play.Capture(listener.OnLeftRoom));
 			match.Output.Append(Play.Type("pause"));
 			Assert.Equal("You left the match", Text("OnlineNoticeText"));
 			match.Until(() => match.PeerOutput.Contains("Enemy left match. Calling win screen"), 3);
@@ -151,6 +155,8 @@ public class OnlineTests
 			match.Until(() => match.PeerOutput.Contains("OnlineNoticeText \"Your opponent left the match\""), 2);
 			match.Until(() => Application.loadedLevelName == "EndOfMatch" && match.PeerOutput.Contains("Play Games: score 100"), 8);
 			Assert.Equal("Lose", PlayerPrefs.GetString("Match_Result"));
+			Assert.Equal(1, PlayerPrefs.GetInt("OnlineMatchesLost"));
+			Assert.Single(match.Output.ToString().Split('\n'), l => l.StartsWith("Play Games: score"));
 			Assert.Equal("Win", match.PeerPref("Match_Result"));
 		}
 	}
