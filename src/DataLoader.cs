@@ -42,13 +42,13 @@ public class DataLoader : MonoBehaviour {
 
 		DontDestroyOnLoad (gameObject);
 
-		// This adds a second ScriptManager, and _scriptManager now points to the new one.
-		_scriptManager = gameObject.AddComponent<ScriptManager> ();
+		// The ScriptManager added in Awake.
+		_scriptManager = gameObject.GetComponent<ScriptManager> ();
 	}
 
 	public void UpdateUsername(string username) {
 		// The name is stored in lower case on the server but saved locally as typed. The later
-		// Equals check compares the two exactly.
+		// Equals check lower-cases the local one too.
 		PuppyUsers.Me.Username = username.ToLower();
 		// Choosing a username also sets Elo to 1000.
 		PuppyUsers.Me.Elo = 1000;
@@ -81,7 +81,7 @@ public class DataLoader : MonoBehaviour {
 			}else {
 				// If the local saved name doesn't match the server's name, the register panel is
 				// shown again.
-				if(PlayerPrefs.GetString ("username", string.Empty).Equals (PuppyUsers.Me.Username)) {
+				if(PlayerPrefs.GetString ("username", string.Empty).ToLower ().Equals (PuppyUsers.Me.Username)) {
 					object[] inputValues = new object[1];
 					inputValues [0] = PuppyUsers.Me.Id;
 					Debug.Log ("User Id: " + inputValues [0]);

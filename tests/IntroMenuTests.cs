@@ -44,7 +44,7 @@ public class IntroMenuTests
 		Assert.False(loader.RegisterPanel.gameObject.activeSelf);
 		Assert.Equal("Alice", PlayerPrefs.GetString("username"));
 
-		// A later start logs the stored user in; "Alice" saved differs from "alice" on the server: register again.
+		// A later start logs the stored user in: "Alice" saved is "alice" on the server, no need to register again.
 		PuppyUsers.Logout();
 		Play.Restart("Intro");
 		Play.Type("wait 0.1");
@@ -52,8 +52,7 @@ public class IntroMenuTests
 		Assert.Equal("alice", PuppyUsers.Me.Username);
 		Assert.Equal(1000, PuppyUsers.Me.Elo);
 		Assert.False(loader.ReconnectPanel.activeSelf);
-		Assert.True(loader.RegisterPanel.gameObject.activeSelf);
-		Play.Type("click Register alice");
+		Assert.False(loader.RegisterPanel.gameObject.activeSelf);
 
 		PuppyUsers.Logout();
 		Play.Restart("Intro");
