@@ -35,6 +35,7 @@ public class MessageController : MonoBehaviour {
 	public void OnClick(PuppySharedData.MessageAction action)
 	{
 
+		MatchId = action.MatchId;
 		// The action and match id are wrapped in one array and passed as a single argument.
 		object[] messageAndMatchId= { action, MatchId };
 

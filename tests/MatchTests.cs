@@ -71,6 +71,14 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void AMessageClickedInAMatchIsSentWithItsLabelsMatch()
+	{
+		Play.Start("Game", "Mode=Offline", "PlayerCharacterType=Dinnamite", "EnemyCharacterType=Vinnie", "TurnOrder=First");
+		Find("MessageThanks").GetComponent<MessageLabel>().MatchId = 7;
+		Assert.Contains("PuppyBackend: script AddMessageAction: message 0 in match 7", Play.Type("click MessageThanks"));
+	}
+
+	[Fact]
 	public void AttackTurnFlipsTilesDamagesTheEnemyThroughTheClipThenTheDefenseAndTheEnemyTurnFollow()
 	{
 		Play.Start("Game", "PlayerCharacterType=Dinnamite", "EnemyCharacterType=Kassandra", "Mode=Offline");
