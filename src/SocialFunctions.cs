@@ -216,11 +216,6 @@ public class SocialFunctions
         {
             Debug.Log("Failed opening file to save");
         }
-
-        if(OnSaveGameWritten != null)
-        {
-            OnSaveGameWritten();
-        }
     }
 
     public static void OnFileOpenedToLoad(SavedGameRequestStatus status, ISavedGameMetadata game)
@@ -236,6 +231,10 @@ public class SocialFunctions
         else
         {
             Debug.Log("Failed opening file to read");
+            if (OnSaveGameRead != null)
+            {
+                OnSaveGameRead();
+            }
         }
     }
 
@@ -315,6 +314,10 @@ public class SocialFunctions
         if (status == SavedGameRequestStatus.Success)
         {
             Debug.Log("File saved");
+            if(OnSaveGameWritten != null)
+            {
+                OnSaveGameWritten();
+            }
         }
         else
         {
