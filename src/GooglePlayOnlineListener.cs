@@ -257,6 +257,7 @@ public class GooglePlayOnlineListener : RealTimeMultiplayerListener
             default:
                 Debug.Log("Unknown Scene loaded");
                 Debug.Log("Destroying Online Listener");
+                messageTimer.Stop();
                 sInstance = null;
                 break;
         }
@@ -361,6 +362,7 @@ public class GooglePlayOnlineListener : RealTimeMultiplayerListener
         {
             PlayGamesPlatform.Instance.RealTime.LeaveRoom();
         }
+        messageTimer.Stop();
         sInstance = null;
     }
 }

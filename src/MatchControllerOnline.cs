@@ -210,8 +210,12 @@ public class MatchControllerOnline : MonoBehaviour
         Debug.Log("Destroying MatchController");
     }
 
-    public void OnApplicationPause()
+    public void OnApplicationPause(bool pauseStatus)
     {
+        if (!pauseStatus)
+        {
+            return;
+        }
         Debug.Log("Application paused [matchController]");
         Debug.Log("Is room connected after pause?" + PlayGamesPlatform.Instance.RealTime.IsRoomConnected());
         PlayerLeaveMatch();

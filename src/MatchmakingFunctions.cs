@@ -142,7 +142,7 @@ public class MatchmakingFunctions : MonoBehaviour
         operation.allowSceneActivation = false;
         while (!operation.isDone)
         {
-            if (operation.progress >= 0.9f)
+            if (operation.progress >= 0.9f && !operation.allowSceneActivation)
             {
                 operation.allowSceneActivation = true;
                 if (OnBeforeChangeScene != null)

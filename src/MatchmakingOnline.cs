@@ -95,8 +95,12 @@ public class MatchmakingOnline : MonoBehaviour {
         Debug.Log("Destroying MatchMaking");
     }
 
-    public void OnApplicationPause()
+    public void OnApplicationPause(bool pauseStatus)
     {
+        if (!pauseStatus)
+        {
+            return;
+        }
         Debug.Log("Application paused [matchmaking]");
         LeaveRoom();
         Debug.Log("Is room connected after pause?" + PlayGamesPlatform.Instance.RealTime.IsRoomConnected());
