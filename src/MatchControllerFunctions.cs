@@ -76,7 +76,6 @@ public class MatchControllerFunctions : MonoBehaviour
 	protected Character characterEnemy;
 	public TurnTimmer turnTimmer;
 	public PlayerStatistics playerStatistics;
-	private Stopwatch _matchStopWatch = new Stopwatch();
 	private Stopwatch _turnStopWatch = new Stopwatch();
 	private Stopwatch _defenseCompleted = new Stopwatch();
 
@@ -154,8 +153,6 @@ public class MatchControllerFunctions : MonoBehaviour
 			turnTimmer.labelLerp.onLabelLerpFinished += EndTurnTimer;
 		}
 
-		// The match stopwatch starts here and is stopped in EndMatch; TimePlayed adds up the turns.
-		_matchStopWatch.Start();
         _matchEnded = false;
         _turnEnded = false;
         _currentTurn = 1;
@@ -1062,7 +1059,6 @@ public class MatchControllerFunctions : MonoBehaviour
             playerStatistics.increaseData("TotalDeaths");
         }
 		PlayerPrefs.SetInt("XpGainedLastCombat",xpGained);
-		_matchStopWatch.Stop();
 		SocialFunctions.SavePlayerPrefsToCloud();
 		if(OnEndMatch != null){
 			OnEndMatch(win);
