@@ -5,7 +5,7 @@ using Object = UnityEngine.Object;
 using Xunit;
 using static Play;
 
-/// <summary>The jobs of the Intro and the Menu, typed as a player would (issue 4).</summary>
+/// <summary>The jobs of the Intro and the Menu, typed as a player would.</summary>
 public class IntroMenuTests
 {
 	[Fact]

@@ -48,7 +48,7 @@ public class MatchTests
 	[Theory]
 	[InlineData("Offline", ",Vinnie,Kassandra,XRaptor", "Bonus", 1, "Bonus")]
 	[InlineData("Offline", ",Vinnie,Kassandra,XRaptor,Bonus,Fightonator", "Moolk", 5, "Game")]
-	// GAPS §1.7: with every candidate fought, HasAvailableMatch answers Void and the boss comes (it used to hang).
+	// With every candidate fought, HasAvailableMatch answers Void and the boss comes (it used to hang).
 	[InlineData("Offline", ",Vinnie,Kassandra,XRaptor,Bonus,Fightonator,Moolk", "Moolk", 6, "Game")]
 	[InlineData("Survival", ",Vinnie,Kassandra,XRaptor,Bonus,Fightonator,Moolk", "", 7, "Game")]
 	public void SearchesLeadToTheBonusThenMoolkAndSurvivalDrawsAtRandomAtFightsPlusOne(string mode, string won, string expected, int level, string scene)
@@ -125,7 +125,7 @@ public class MatchTests
 	[InlineData("Secondary", "Special", "Primary")]
 	public void CompletedPatternsShowAttackThenComboThenPerfect(string first, string second, string last)
 	{
-		// GAPS §1.6; MoreTouchesGem's two touches make the third pattern reachable.
+		// MoreTouchesGem's two touches make the third pattern reachable.
 		Play.Start("Game", "PlayerCharacterType=Dinnamite", "EnemyCharacterType=Kassandra", "Mode=Offline", "DinnamiteGems=MoreTouches;2|");
 		Play.Type("wait 3");
 		Tap(first);
@@ -139,7 +139,7 @@ public class MatchTests
 
 	[Theory]
 	[InlineData("", 36, "10", "10,10,40,3,1,14,True,0", "")]
-	// GAPS §1.9: the reward gem adds to the win's XP.
+	// The reward gem adds to the win's XP.
 	[InlineData("RewardBonusXP;5|", 41, "10", "10,10,40,3,1,19,True,0", "")]
 	// A culture that writes decimals with a comma reads and saves the same fields.
 	[InlineData("", 36, "10.5", "10.5,10,40,3,1,14,True,0", "de-DE")]

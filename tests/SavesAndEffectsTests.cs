@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>Issue 8: cloud saves, achievements, the Profile screen, the Anims bench and its effects, quit and pause.</summary>
+/// <summary>Cloud saves, achievements, the Profile screen, the Anims bench and its effects, quit and pause.</summary>
 public class SavesAndEffectsTests
 {
 	static readonly string[] Match = { "Mode=Offline", "EnemyCharacterType=Vinnie", "TurnOrder=First" };
