@@ -67,7 +67,7 @@ public static class AnimsScene
 	/// <summary>The character under its pivot, with its life bars, as the match loads a fighter.</summary>
 	static void Fighter(string name, CharacterType type, GameObject pivot, Variables variables)
 	{
-		GameObject fighter = (GameObject)Object.Instantiate(Prefabs.Characters[type]);
+		GameObject fighter = Object.Instantiate(Prefabs.Characters[type]);
 		fighter.name = name;
 		fighter.transform.parent = pivot.transform;
 		fighter.transform.localPosition = Vector3.zero;

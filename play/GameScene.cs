@@ -175,7 +175,7 @@ public static class GameScene
 		messages.Messages = new MessageLabel[kinds.Length];
 		for (int i = 0; i < kinds.Length; i++) {
 			MessageLabel.MessageType kind = (MessageLabel.MessageType)kinds.GetValue(i);
-			GameObject label = (GameObject)Object.Instantiate(Prefabs.MessageLabel);
+			GameObject label = Object.Instantiate(Prefabs.MessageLabel);
 			label.name = "Message" + char.ToUpper(kind.ToString()[0]) + kind.ToString().Substring(1);
 			label.transform.parent = messages.transform;
 			label.transform.localPosition = new Vector3(7.5f, 4 - 1.2f * i, 0);

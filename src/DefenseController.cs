@@ -40,7 +40,7 @@ public class DefenseController : MonoBehaviour {
 		Vector3 clickPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 		RaycastHit2D hit = Physics2D.Raycast(clickPosition, Vector2.zero);
 
-		if (hit.collider != (Collider2D)null && hit.collider.gameObject == target) {
+		if (hit.collider != null && hit.collider.gameObject == target) {
 			hits++;
 			TotalDefenseBonus += matchController.DefenseHit(DistanceFromCenter(clickPosition));
 			if(hits >= MAX_HITS){

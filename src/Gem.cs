@@ -51,7 +51,7 @@ public class Gem : MonoBehaviour
 	{
 		Debug.Log(gemType + " + " + rarity);
 		GemTypeToPrefab gemTypeToPrefab = FindObjectOfType<GemTypeToPrefab>();
-		GameObject gemGO = Instantiate(gemTypeToPrefab.GetGemFromType(gemType).Gem) as GameObject;
+		GameObject gemGO = Instantiate(gemTypeToPrefab.GetGemFromType(gemType).Gem);
 		Gem result = gemGO.GetComponent<Gem>();
 		EffectByRarity effectByRarity = result.EffectsByRarity.FirstOrDefault(x => x.Rarity == rarity);
 		if(effectByRarity == null)

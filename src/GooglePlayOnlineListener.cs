@@ -91,14 +91,14 @@ public class GooglePlayOnlineListener : RealTimeMultiplayerListener
     {
         CharacterTypeToPrefab.CharacterType type = (CharacterTypeToPrefab.CharacterType)charBytes[1];
         PuppyPlayerPrefs.Serialize("EnemyCharacterType", type);
-        string charstring = ((int)charBytes[2]).ToString();
-        charstring += "," + ((int)charBytes[3]).ToString();
-        charstring += "," + ((int)charBytes[4]).ToString();
-        charstring += "," + ((int)charBytes[5]).ToString();
-        charstring += "," + ((int)charBytes[6]).ToString();
+        string charstring = charBytes[2].ToString();
+        charstring += "," + charBytes[3].ToString();
+        charstring += "," + charBytes[4].ToString();
+        charstring += "," + charBytes[5].ToString();
+        charstring += "," + charBytes[6].ToString();
         charstring += ",0"; 
         charstring += ",True";
-        charstring += "," + ((int)charBytes[7]).ToString();
+        charstring += "," + charBytes[7].ToString();
         PlayerPrefs.SetString("nextEnemyStats", charstring);
         sInstance.matchmakingFunctions.LoadGameFighterOponent(type);
     }

@@ -28,7 +28,7 @@ public class Grid : MonoBehaviour {
 	{
 		for(int position = 0; position < SIZE * SIZE; position++)
 		{
-			GameObject tileGO = Instantiate(tilePrefab) as GameObject;
+			GameObject tileGO = Instantiate(tilePrefab);
 			tileGO.name = "Tile" + position;
 			tileGO.transform.parent = transform;
 			tileGO.transform.localScale = tilePrefab.transform.localScale;

@@ -201,7 +201,7 @@ public class MatchControllerFunctions : MonoBehaviour
 								Vector3 clickPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 								RaycastHit2D hit = Physics2D.Raycast(clickPosition, Vector2.zero);
 
-								if (hit.collider != (Collider2D)null) {
+								if (hit.collider != null) {
 									if (hit.collider.gameObject.GetComponent<Tile>() != null) {
 										// Tiles that are already pressed are ignored, so revealing
 										// the same tile twice does not spend a touch.
@@ -1011,7 +1011,7 @@ public class MatchControllerFunctions : MonoBehaviour
 			if(PlayerPrefs.GetString("Mode","Offline").Equals("Offline")){
 				// Enum.Parse throws if the stored difficulty string is not a member name. Unknown
 				// but valid members fall to the default case and start from 0 XP.
-				MatchControllerOffline.DifficultyType difficulty = (MatchControllerOffline.DifficultyType)(int)Enum.Parse( typeof(MatchControllerOffline.DifficultyType), PlayerPrefs.GetString("Difficulty","Normal") );
+				MatchControllerOffline.DifficultyType difficulty = (MatchControllerOffline.DifficultyType)Enum.Parse( typeof(MatchControllerOffline.DifficultyType), PlayerPrefs.GetString("Difficulty","Normal") );
 				switch (difficulty) {
 				case MatchControllerOffline.DifficultyType.Normal:
 					xpGained = 20;

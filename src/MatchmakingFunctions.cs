@@ -50,7 +50,7 @@ public class MatchmakingFunctions : MonoBehaviour
         try
         {
             CharacterTypeToPrefab.CharacterType charType = PuppyPlayerPrefs.Deserialize<CharacterTypeToPrefab.CharacterType>("PlayerCharacterType");
-            gameFighterGOP1 = Instantiate(typeToPrefab.GetCharacterPrefab(charType)) as GameObject;
+            gameFighterGOP1 = Instantiate(typeToPrefab.GetCharacterPrefab(charType));
             gameFighterGOP1.transform.parent = playerFighterPivot.transform;
             gameFighterGOP1.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
             RecolocateFighterIfConcrete(playerFighterPivot, charType, 1);
@@ -80,7 +80,7 @@ public class MatchmakingFunctions : MonoBehaviour
             Debug.Log("Enemy already on screen. Destroying");
             Destroy(gameFighterGOP2);
         }
-        gameFighterGOP2 = Instantiate(typeToPrefab.GetCharacterPrefab(type)) as GameObject;
+        gameFighterGOP2 = Instantiate(typeToPrefab.GetCharacterPrefab(type));
         Character enemyCharacter = characterLoader.LoadEnemyFromPlayerPrefs(type);
         gameFighterGOP2.transform.parent = enemyFighterPivot.transform;
         gameFighterGOP2.GetComponent<SkinManager>().UpdateSkin(enemyCharacter.SelectedSkin);

@@ -39,7 +39,7 @@ public class RandomLinesController : MonoBehaviour {
 			float randomPosition = UnityEngine.Random.Range(-1f, 1f);
 			// Division by 0.2 maps the range to -5..5, and the remainder keeps its sign in C#, so
 			// the test below is true exactly when randomPosition is negative.
-			float result = (float) (randomPosition / 0.2f) % 2;
+			float result = (randomPosition / 0.2f) % 2;
 
 			if(result < 0.0){
 				// Negative positions start below the screen and rise; the others start above and
@@ -82,7 +82,7 @@ public class RandomLinesController : MonoBehaviour {
 			float randomPosition = UnityEngine.Random.Range(-2f, 2f);
 			// Same sign test as the vertical lines: negative y starts at the left edge and moves
 			// right, the rest start at the right and move left.
-			float result = (float) (randomPosition / 0.2f) % 2;
+			float result = (randomPosition / 0.2f) % 2;
 
 			if(result < 0.0){
 				go = Instantiate(horizontalSprite, new Vector3(-10f, randomPosition, 1f), Quaternion.identity) as GameObject;

@@ -21,7 +21,7 @@ public class SkinLoader : MonoBehaviour {
 		Debug.Log ("loading skins");
 		ResetSkinGrid ();
 		characterController.characterShown.GetComponent<SkinManager>().skins.ForEach(delegate (Skin skin) {
-			GameObject prefab = Instantiate(skinSelectorPrefab) as GameObject;
+			GameObject prefab = Instantiate(skinSelectorPrefab);
 			
 			UI2DSprite icon = prefab.GetComponent<UI2DSprite>();
 			SkinSelector skinSelector = prefab.GetComponent<SkinSelector>();

@@ -40,12 +40,12 @@ public class SwiperController : MonoBehaviour
         {
             if (Input.GetMouseButtonDown(0))
             {
-                firstPressPos = (Vector2)Input.mousePosition;
+                firstPressPos = Input.mousePosition;
                 timeBefore = Time.time;
             }
             if (Input.GetMouseButtonUp(0))
             {
-                Vector2 secondPressPos = (Vector2)Input.mousePosition;
+                Vector2 secondPressPos = Input.mousePosition;
                 EvaluateSpeed(firstPressPos, secondPressPos);
             }
         }
