@@ -41,9 +41,6 @@ public class DataLoader : MonoBehaviour {
 		}
 
 		DontDestroyOnLoad (gameObject);
-
-		// The ScriptManager added in Awake.
-		_scriptManager = gameObject.GetComponent<ScriptManager> ();
 	}
 
 	public void UpdateUsername(string username) {
@@ -82,12 +79,7 @@ public class DataLoader : MonoBehaviour {
 				// If the local saved name doesn't match the server's name, the register panel is
 				// shown again.
 				if(PlayerPrefs.GetString ("username", string.Empty).ToLower ().Equals (PuppyUsers.Me.Username)) {
-					object[] inputValues = new object[1];
-					inputValues [0] = PuppyUsers.Me.Id;
-					Debug.Log ("User Id: " + inputValues [0]);
-					
-					object[] customParameter = new object[1];
-					customParameter [0] = inputValues;	
+					Debug.Log ("User Id: " + PuppyUsers.Me.Id);
 					
 					LoadInitialFighters();
 				} else {

@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class HealthBar : MonoBehaviour {
 
-    public HealthBar() { }
-
     public void UpdateLifeValue(float newLife)
     {
         float lifePercent = newLife / 15;

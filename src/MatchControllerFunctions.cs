@@ -165,7 +165,6 @@ public class MatchControllerFunctions : MonoBehaviour
 
 
 		if(beginMatchListener != null){
-			int listenerTimes = beginMatchListener.GetInvocationList().Count();
 			// Listeners may change MAXTOUCHS through the ref parameter. This must run before the
 			// touch counter is seeded on the next line, or the adjusted limit would not apply this
 			// match.
@@ -260,8 +259,7 @@ public class MatchControllerFunctions : MonoBehaviour
 		// In Survival mode the carried-over life replaces the freshly initialized life. If nothing
 		// is stored, the initialized value stays.
 		if(PlayerPrefs.GetString("Mode","Offline").Equals("Survival")){
-			float lifepoints = PlayerPrefs.GetFloat("Survival_Life",player.LifePoints);
-			player.LifePoints = lifepoints;
+			player.LifePoints = PlayerPrefs.GetFloat("Survival_Life",player.LifePoints);
 		}
         gameFighterGOP1.GetComponent<AnimationTransitioner> ().variables = variables;
 	    gameFighterGOP1.transform.localScale = new Vector3 (1, 1, 1);
