@@ -37,14 +37,14 @@ public class MatchControllerOffline : MonoBehaviour
 			survivalPointsLabel.text = survivalPoints.ToString();
 		}
 		
-		matchControllerFunctions.OnEnablePlayerControl = new MatchControllerFunctions.OnEnablePlayerControlEvent(OwnEnablePlayerControl);
-		matchControllerFunctions.OnEndPlayerTurn = new MatchControllerFunctions.OnEndPlayerTurnEvent(OwnEndPlayerTurn);
-		matchControllerFunctions.OnEndPlayerDefense = new MatchControllerFunctions.OnEndPlayerDefenseEvent(OwnEndPlayerDefense);
-		matchControllerFunctions.OnAttackCombo = new MatchControllerFunctions.OnAttackComboEvent(OwnAttackCombo);
-		matchControllerFunctions.OnAttackSuccess = new MatchControllerFunctions.OnAttackSuccessEvent(OwnAttackSuccess);
-		matchControllerFunctions.OnEndMatch = new MatchControllerFunctions.OnEndMatchEvent(OwnEndMatch);
-		matchControllerFunctions.OnInitializeGems = new MatchControllerFunctions.OnInitializeGemsEvent(OwnInitializeGems);
-		matchControllerFunctions.OnUnloadCharacterGems = new MatchControllerFunctions.OnUnloadCharacterGemsEvent(OwnUnloadCharacterGems);
+		matchControllerFunctions.OnEnablePlayerControl = OwnEnablePlayerControl;
+		matchControllerFunctions.OnEndPlayerTurn = OwnEndPlayerTurn;
+		matchControllerFunctions.OnEndPlayerDefense = OwnEndPlayerDefense;
+		matchControllerFunctions.OnAttackCombo = OwnAttackCombo;
+		matchControllerFunctions.OnAttackSuccess = OwnAttackSuccess;
+		matchControllerFunctions.OnEndMatch = OwnEndMatch;
+		matchControllerFunctions.OnInitializeGems = OwnInitializeGems;
+		matchControllerFunctions.OnUnloadCharacterGems = OwnUnloadCharacterGems;
 	}
 	
 	public void Update()
@@ -60,9 +60,7 @@ public class MatchControllerOffline : MonoBehaviour
 
 	public void OwnEndPlayerTurn()
 	{
-		matchControllerFunctions.PlayPlayerAnimations(
-			new System.Action(onCompletePlayAnimations)
-			);
+		matchControllerFunctions.PlayPlayerAnimations(onCompletePlayAnimations);
 	}
 
 	public void OwnEndPlayerDefense(bool success)
@@ -83,7 +81,7 @@ public class MatchControllerOffline : MonoBehaviour
 
 	public void OwnEndMatch(bool win)
 	{
-		if(win == true)
+		if(win)
 		{
 			PlayerPrefs.SetString("Match_Result", "Win");
 
@@ -157,7 +155,7 @@ public class MatchControllerOffline : MonoBehaviour
 
 	public void OwnUnloadCharacterGems()
 	{
-		if(matchControllerFunctions.playerGems != null && (matchControllerFunctions.playerGems.Count > 0) == true)
+		if(matchControllerFunctions.playerGems != null && matchControllerFunctions.playerGems.Count > 0)
 		{
 			foreach (Gem gem in matchControllerFunctions.playerGems)
 			{
@@ -304,9 +302,7 @@ public class MatchControllerOffline : MonoBehaviour
 
 		matchControllerFunctions.CalculatePlayerDamage(action);
 		// Throws if no simulator ran and action stayed null.
-		matchControllerFunctions.PlayEnemyAnimations(action.Animations, 
-		                                             new System.Action(matchControllerFunctions.EnablePlayerControl)
-		                                             );
+		matchControllerFunctions.PlayEnemyAnimations(action.Animations, matchControllerFunctions.EnablePlayerControl);
 	}
 
 	private PuppySharedData.Action SimulateNormal(Character fighter)

@@ -47,12 +47,12 @@ public class MatchControllerOnline : MonoBehaviour
         onlineMatchesWon = PlayerPrefs.GetInt("OnlineMatchesWon", 0);
         onlineMatchesLost = PlayerPrefs.GetInt("OnlineMatchesLost", 0);
 
-        matchControllerFunctions.OnEndPlayerTurn = new MatchControllerFunctions.OnEndPlayerTurnEvent(OwnEndPlayerTurn);
-        matchControllerFunctions.OnEndPlayerDefense = new MatchControllerFunctions.OnEndPlayerDefenseEvent(OwnEndPlayerDefense);
-        matchControllerFunctions.OnEndMatch = new MatchControllerFunctions.OnEndMatchEvent(OwnEndMatch);
-        matchControllerFunctions.OnInitializeGems = new MatchControllerFunctions.OnInitializeGemsEvent(OwnInitializeGems);
-        matchControllerFunctions.OnUnloadCharacterGems = new MatchControllerFunctions.OnUnloadCharacterGemsEvent(OwnUnloadCharacterGems);
-        matchControllerFunctions.OnDefenseHit = new MatchControllerFunctions.OnDefenseHitEvent(OwnDefenseHit);
+        matchControllerFunctions.OnEndPlayerTurn = OwnEndPlayerTurn;
+        matchControllerFunctions.OnEndPlayerDefense = OwnEndPlayerDefense;
+        matchControllerFunctions.OnEndMatch = OwnEndMatch;
+        matchControllerFunctions.OnInitializeGems = OwnInitializeGems;
+        matchControllerFunctions.OnUnloadCharacterGems = OwnUnloadCharacterGems;
+        matchControllerFunctions.OnDefenseHit = OwnDefenseHit;
     }
 
     public void OwnEndPlayerTurn()

@@ -16,7 +16,7 @@ public class MatchmakingOnline : MonoBehaviour {
 
     public void Awake()
     {
-        matchmakingFunctions.OnBeforeChangeScene += new MatchmakingFunctions.changeSceneEvent(OnBeforeChangeScene);
+        matchmakingFunctions.OnBeforeChangeScene += OnBeforeChangeScene;
 
         matchmakingFunctions.gearsSpinning.SetActive(true);
 
@@ -91,7 +91,7 @@ public class MatchmakingOnline : MonoBehaviour {
             timer.Stop();
         }
         GooglePlayOnlineListener.Instance.matchmakingFunctions = null;
-        matchmakingFunctions.OnBeforeChangeScene -= new MatchmakingFunctions.changeSceneEvent(OnBeforeChangeScene);
+        matchmakingFunctions.OnBeforeChangeScene -= OnBeforeChangeScene;
         Debug.Log("Destroying MatchMaking");
     }
 
