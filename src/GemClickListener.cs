@@ -3,9 +3,9 @@ using UnityEngine;
 public class GemClickListener : MonoBehaviour {
 
 	private void OnClick(Gem gem){
-		GemsInputManager gimgr = FindObjectOfType<GemsInputManager> ();
-		if (gimgr != null) {
-			gimgr.OnClick (gem.gameObject);
+		GemsInputManager gemsInputManager = FindObjectOfType<GemsInputManager> ();
+		if (gemsInputManager != null) {
+			gemsInputManager.OnClick (gem.gameObject);
 		}
 	}
 	/// <summary>

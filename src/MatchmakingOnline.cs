@@ -111,9 +111,9 @@ public class MatchmakingOnline : MonoBehaviour {
 
     public void CheckInternetConnection(System.Object source, ElapsedEventArgs e)
     {
-        NetworkReachability nr = Application.internetReachability;
+        NetworkReachability reachability = Application.internetReachability;
 
-        if (nr == NetworkReachability.NotReachable)
+        if (reachability == NetworkReachability.NotReachable)
         {
             connected = false;
             NoInternetMessage.SetActive(true);

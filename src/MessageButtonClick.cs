@@ -10,16 +10,16 @@ public class MessageButtonClick : MonoBehaviour {
 		// Opens the message panel only on the first click; later clicks do nothing.
 		if(!pressed)
 		{
-			TweenPosition[] tps = MessageBackground.GetComponents<TweenPosition>();
-			foreach (TweenPosition tp in tps)
+			TweenPosition[] tweenPositions = MessageBackground.GetComponents<TweenPosition>();
+			foreach (TweenPosition tweenPosition in tweenPositions)
 			{
-				tp.enabled = true;
+				tweenPosition.enabled = true;
 			}
 
-			TweenAlpha[] tas = MessageBackground.GetComponentsInChildren<TweenAlpha>();
-			foreach(TweenAlpha ta in tas)
+			TweenAlpha[] tweenAlphas = MessageBackground.GetComponentsInChildren<TweenAlpha>();
+			foreach(TweenAlpha tweenAlpha in tweenAlphas)
 			{
-				ta.enabled = true;
+				tweenAlpha.enabled = true;
 			}
 
 			MessageBackground.GetComponent<TweenHeight>().enabled = true;

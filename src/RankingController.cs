@@ -16,10 +16,10 @@ public class RankingController : MonoBehaviour {
 		_scriptManager = gameObject.AddComponent<ScriptManager> ();
 		
 		_scriptManager.RunScript ("RankingTop", new object[1],
-		 delegate(object aux) {
-			ResponseRanking(aux);
+		 delegate(object response) {
+			ResponseRanking(response);
 		}, 
-		 delegate(System.Object aux) {
+		 delegate(System.Object error) {
 			Debug.LogError("Something has gone wrong");
 		});
 	}

@@ -171,7 +171,7 @@ public class SocialFunctions
         {
             string stringToSave = string.Empty;
             SavedGameMetadataUpdate.Builder builder = new SavedGameMetadataUpdate.Builder();
-            PlayerStatistics.Statistics t = new PlayerStatistics.Statistics();
+            PlayerStatistics.Statistics globalStatistics = new PlayerStatistics.Statistics();
 
             Debug.Log("Save file opened");
 
@@ -205,8 +205,8 @@ public class SocialFunctions
             Debug.Log("Save text completed: ");
             Debug.Log(saveGame);
 
-            t.loadData("GlobalStatistics");
-            TimeSpan elapsedTime = TimeSpan.FromSeconds(t.getData("TimePlayed"));
+            globalStatistics.loadData("GlobalStatistics");
+            TimeSpan elapsedTime = TimeSpan.FromSeconds(globalStatistics.getData("TimePlayed"));
             builder = builder.WithUpdatedPlayedTime(elapsedTime);
 
             ISavedGameClient savedGame = PlayGamesPlatform.Instance.SavedGame;

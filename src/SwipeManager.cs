@@ -72,9 +72,9 @@ public class SwipeManager : MonoBehaviour
 				   touch.phase == TouchPhase.Ended) {
 					
 					swipeEnded = true;
-					Vector2 swipeVector = touch.position;
+					Vector2 swipeEndPosition = touch.position;
 					
-					EvaluateSpeed(initTouchPos, swipeVector);
+					EvaluateSpeed(initTouchPos, swipeEndPosition);
 
 				}
 			}
@@ -87,8 +87,8 @@ public class SwipeManager : MonoBehaviour
 		
 		float distance = Vector2.Distance(positionBefore, positionAfter);
 		
-		float farAway = Time.time;
-		float timeSwipe = farAway - timeBefore;
+		float currentTime = Time.time;
+		float timeSwipe = currentTime - timeBefore;
 		
 		// Speed is in pixels per second; a drag of 300 px in 0.2 s gives 1500 and passes the 1000
 		// threshold.
