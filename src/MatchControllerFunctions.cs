@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Linq;
 using Puppycode.Util;
 using Puppycode.Puppy2D;
 using UnityEngine;
